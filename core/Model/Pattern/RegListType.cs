@@ -1,0 +1,60 @@
+namespace Ixvotor.Core.Model.Pattern
+{
+    /// <summary>
+    /// 寄存器号。0..127 是通道寄存器 (CHx 0..63, CPx 64..127)，按数值转换使用；
+    /// 同一寄存器的别名取同一个值。
+    /// </summary>
+    public enum RegListType
+    {
+        FLOW_CFG_START_SET = 0x80,
+        SYSDLY = 0x81,
+        SYSCLKCFG = 0x82,
+        FreeRunClkCfg = SYSCLKCFG,
+        SystemClkConfig = SYSCLKCFG,
+        MainClkConfig = SYSCLKCFG,
+        SYSCLKSMP = 0x83,
+        SampleConfig = SYSCLKSMP,
+        CLKFREE = 0x84,
+        ClkFreeChangTapsCfg = CLKFREE,
+        PinByPinLong = CLKFREE,
+        FreeRunClkConfig = CLKFREE,
+        ONOR3OSR = 0x85,
+        IOSCKP8P2DELAYCFGMST = 0x86,
+        MiscClkConfig = 0x87,
+        ONOR0BUS = 0x88,
+        RAZWBITFX = 0x92,
+        SyncPhaseCfg = 0xBB,
+        SysClkSlvSyncPhaseCfg = SyncPhaseCfg,
+        ONOR0OSR = 0xC0,
+        ONOR1OSR,
+        ONOR2OSR,
+        ONOR4OSR = 0xC4,
+        ONOR5OSR,
+        ONOR6OSR,
+        ONOR7OSR,
+        ONOR8OSR,
+        ONOR9OSR,
+        ONOR10OSR,
+        ONOR11OSR,
+        ONOR12OSR,
+        ONOR13OSR,
+        ONOR14OSR,
+        ONOR15OSR,
+        ONOR3CFGMST = 0xD3,
+        ONOR4CFGMST,
+        ONOR5CFGMST,
+        ONOR6CFGMST,
+        ONOR7CFGMST,
+        ONOR8CFGMST,
+        ONOR9CFGMST,
+        ONOR10CFGMST,
+        ONOR7DDRIO = 0xE7,
+        ONOR9DDRIO = 0xE9,
+        ONOR10DDRIO,
+        ONOR11DDRIO,
+        ONOR12DDRIO,
+        ONOR13DDRIO,
+        ONOR14DDRIO,
+        ONOR15DDRIO
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using Ixvotor.Core.Common;
+using Ixvotor.Core.Hardware;
+using Ixvotor.Core.Hardware.Command.ReadMemory;
+using Ixvotor.Core.Hardware.Model;
+using Ixvotor.Core.Model.Pattern;
+
+// 构造几条命令帧并以十六进制打印；发送给板卡是调用方的事
+var reg = new RegCommand { K7Types = K7Type.KC_7325, RegListTypes = RegListType.RAZWBITFX, RegDataBytes = new byte[] { 0x00, 0xAA, 0x00, 0x02 } };
+Print("register write", reg.GetRegCmd(), reg.GetRegListTypesBytes(), reg.GetDataLenBytes(32), reg.WriteEnable, reg.RegDataBytes);
+
+var merged = new CmdUnionHandler().GetUnionk7Cmd(new[]
+{
+    new List<byte[]> { new byte[] { 0x0E, 0x0E, 0x01 } },
+    new List<byte[]> { new byte[] { 0x0E, 0x11, 0x02 } },
+});
+Print("merged frame", merged[0]);
+
+Print("read memory", new ReadMemoryRegister(PatternVersion.K7SYNC_V3).GetReadMemoryLogCmds(ReadMemoryFlag.Region1, ReadMemoryType.READ, 1, 100)[0]);
+
+static void Print(string name, params byte[][] parts)
+{
+    var frame = new List<byte>();
+    foreach (var part in parts) frame.AddRange(part);
+    Console.WriteLine($"{name,-16}{HexHelper.ByteToHexStr(frame.ToArray(), true)}");
+}
