@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Ixvotor.Core.Common;
 using Ixvotor.Core.Hardware;
 using Ixvotor.Core.Hardware.Command.ReadMemory;
+using Ixvotor.Core.Hardware.Implementation;
 using Ixvotor.Core.Hardware.Model;
 using Ixvotor.Core.Model.Pattern;
 
@@ -17,6 +18,7 @@ var merged = new CmdUnionHandler().GetUnionk7Cmd(new[]
 });
 Print("merged frame", merged[0]);
 
+Print("pattern start", new PatternHardware(PatternVersion.K7SYNC_V3).GetStart(K7Type.K7_4VCC));
 Print("read memory", new ReadMemoryRegister(PatternVersion.K7SYNC_V3).GetReadMemoryLogCmds(ReadMemoryFlag.Region1, ReadMemoryType.READ, 1, 100)[0]);
 
 static void Print(string name, params byte[][] parts)

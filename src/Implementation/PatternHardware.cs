@@ -1210,9 +1210,9 @@ namespace Ixvotor.Core.Hardware.Implementation
                 // caller's array.
                 channelArray[i] = channelArray[i] % 64;
                 if (channelArray[i] == 0) channelArray[i] = 0x40;
-                // Voltage pages sit 64 above the channel number: channel 1 maps to register 65 and
-                // channel 64 to register 128.
-                regCommand.RegListTypes = (RegListType)(channelArray[i] + 64);
+                // Voltage pages are the CPx registers 64..127: channel 1 maps to register 64 and
+                // channel 64 to register 127.
+                regCommand.RegListTypes = (RegListType)(channelArray[i] + 63);
                 ateSoc64CpxConfig.CoarseInputDelayForVolx = (ushort)inPutVol;
                 ateSoc64CpxConfig.CoarseInputDelayForVohx = (ushort)inPutVoh;
                 regCommand.RegDataBytes = ateSoc64CpxConfig.GetBytes();

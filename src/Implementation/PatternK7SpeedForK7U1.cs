@@ -162,7 +162,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <param name="writeLen"></param>
         /// <param name="readLen"></param>
         /// <returns></returns>
-        public byte[] GetMemBytes(MemoryCommand memoryCommondClass, UInt16 writeLen = 0, UInt16 readLen = (ushort)MemReadByteLen.ONOR_K7)
+        public virtual byte[] GetMemBytes(MemoryCommand memoryCommondClass, UInt16 writeLen = 0, UInt16 readLen = (ushort)MemReadByteLen.ONOR_K7)
         {
             List<byte> lst = new List<byte>();
 

@@ -58,6 +58,7 @@ namespace Ixvotor.Core.Hardware.Tests
         public void RegisterDataAndMemoryCellsPackTheirFields()
         {
             Assert.Equal(new byte[] { 0x55, 0x01, 0x04, 0x04 }, new SystemClkConfig().GetBytes());
+            Assert.Equal(new byte[] { 0x80, 0x00, 0x20, 0x00 }, new AteSoc64ChxConfig().GetBytes());
             Assert.Equal(new byte[] { 0x60, 0x00, 0x60, 0x09 }, new FreeRunClkConfig().GetBytes());
             Assert.Equal(new byte[] { 0x5C, 0x10, 0x00, 0x01 }, new SampleConfig().GetBytes());
             Assert.Equal(new byte[] { 0x00, 0x06, 0x28, 0x08 }, new SampleConfigOsrOdr().GetBytes());

@@ -22,6 +22,7 @@ namespace Ixvotor.Core.Model.Pattern
         IOSCKP8P2DELAYCFGMST = 0x86,
         MiscClkConfig = 0x87,
         ONOR0BUS = 0x88,
+        SOCRST = 0x89,
         RAZWBITFX = 0x92,
         SyncPhaseCfg = 0xBB,
         SysClkSlvSyncPhaseCfg = SyncPhaseCfg,

@@ -85,8 +85,8 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
         {
             BitVector32 regData = new BitVector32(0);
 
-            // Layout from bit 0: four 5-bit delays (0-19), 6-bit reserved (20-25), three 1-bit
-            // flags (26-28), a 3-bit select (29-31), then a 1-bit direction.
+            // Layout from bit 0: four 5-bit delays (0-19), 5-bit reserved (20-24), three 1-bit
+            // flags (25-27), a 3-bit select (28-30), then a 1-bit direction (31).
             BitVector32.Section section1 =
                 BitVector32.CreateSection((short)(Math.Pow(2, 5) - 1));
             regData[section1] = Idelaye2Tap;
@@ -102,8 +102,8 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
             regData[section4] = OutputCoarseDelays;
 
             //reserved
-            BitVector32.Section section5 = BitVector32.CreateSection((short)(Math.Pow(2, 6) - 1), section4);
-            // Reserved is masked to 6 bits, so larger values lose high bits.
+            BitVector32.Section section5 = BitVector32.CreateSection((short)(Math.Pow(2, 5) - 1), section4);
+            // Reserved is masked to 5 bits, so larger values lose high bits.
             regData[section5] = Reserved;
 
             BitVector32.Section section6 = BitVector32.CreateSection((short)(Math.Pow(2, 1) - 1), section5);
@@ -115,15 +115,14 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
             BitVector32.Section section8 = BitVector32.CreateSection((short)(Math.Pow(2, 1) - 1), section7);
             regData[section8] = LowSpeedWfmRhRz;
 
-            // The select occupies bits 29-31, so its top bit is the sign bit of Data.
             BitVector32.Section section9 = BitVector32.CreateSection((short)(Math.Pow(2, 3) - 1), section8);
             regData[section9] = LowSpeedWfmChangeReturnSel;
 
-            // The direction field would start at bit 32, outside the 32-bit word.
+            // The direction occupies bit 31, the sign bit of Data.
             BitVector32.Section section10 = BitVector32.CreateSection((short)(Math.Pow(2, 1) - 1), section9);
             regData[section10] = ChannelInitialDir;
 
-            // Big-endian; with all other fields zero, InputCoarseDelays 8 gives 00 04 00 00.
+            // Big-endian; the defaults (InputCoarseDelays 8, direction 1) give 80 00 20 00.
             byte[] cmdBytes = BitConverter.GetBytes(regData.Data);
             Array.Reverse(cmdBytes);
 

@@ -1,0 +1,12 @@
+namespace Ixvotor.Core.Model.Pattern
+{
+    /// <summary>
+    /// 比较模式
+    /// </summary>
+    public enum CompareMode
+    {
+        Compare,
+        DC,
+        Infrequent
+    }
+}
