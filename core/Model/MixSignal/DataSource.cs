@@ -1,0 +1,11 @@
+namespace Ixvotor.Core.Model.MixSignal
+{
+    /// <summary>
+    /// 波形源
+    /// </summary>
+    public enum DataSource
+    {
+        Generate,
+        User
+    }
+}
