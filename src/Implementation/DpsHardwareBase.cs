@@ -778,7 +778,7 @@ namespace Ixvotor.Core.HardWare.Implementation
             return cmdCode;
         }
 
-        public (List<byte[]> measureData, List<MeasureType> measureType) ParserAnalogRawData(byte[] rowData, int[] channels, MeasureType measureType)
+        public (List<byte[]> result, List<MeasureType> measureType) ParserAnalogRawData(byte[] rowData, int[] channels, MeasureType measureType)
         {
 
             // The fixed 128 is passed through unchanged to the shared measure-byte parser.
