@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixvotor.Core.Common;
 using Ixvotor.Core.Model;
+using DCLevel = Ixvotor.Core.Model.DCLevel;
 using Ixvotor.Core.Globalization;
 
 namespace Ixvotor.Core.Hardware.Implementation
@@ -260,7 +261,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// Level 0x57 0F VIH VIL流程前准备指令
         /// </summary>  
         /// <returns></returns>
-        public List<List<byte>> GetVihVilCmdByChannel(double vih, double vil, int[] channels, double vilGain, double vihGain)
+        public List<List<byte>> GetVihVilCmdByChannel(double vih, double vil, int[] channels, double vihGain, double vilGain)
         {
             List<List<byte>> cmds = new List<List<byte>>();
             //每个通道输出一个指令

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixvotor.Core.HardWare.Implementation;
 using Ixvotor.Core.Hardware.Interface;
 using Ixvotor.Core.Common;
 using Ixvotor.Core.Model.DCLevel;

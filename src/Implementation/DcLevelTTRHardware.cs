@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixvotor.Core.HardWare.Implementation;
 using Ixvotor.Core.Hardware.Implementation;
 using Ixvotor.Core.Hardware.Interface;
 using Ixvotor.Core.Common;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Ixvotor.Core.Hardware.Implementation;
 using Ixvotor.Core.Model;
-using Ixvotor.Core.Model.Dps;
 using Ixvotor.Core.Model.Enums;
-using Ixvotor.Core.Model.Measure;
 
 namespace Ixvotor.Core.Hardware.Interface
 {
