@@ -771,7 +771,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             return captureCmd;
         }
 
-        public (List<byte[]> measureRawDatas, List<MeasureType> measureTypes) ParserAnalogRawData(byte[] rawData, int[] channels, MeasureType measureType)
+        public (List<byte[]> result, List<MeasureType> measureType) ParserAnalogRawData(byte[] rawData, int[] channels, MeasureType measureType)
         {
             // The first two bytes of the reply are a flag and are skipped. A reply shorter than
             // two bytes makes the array length negative and throws.
@@ -800,7 +800,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             return DCConverHelper.SwapPPMUBytes(rawData);
         }
 
-        public (byte[] CmdResultData, double[] HighResResults) ParseAverageMeasureRawData(byte[] rawData, bool isRead64ChannelData)
+        public (byte[] data, double[] average) ParseAverageMeasureRawData(byte[] rawData, bool isRead64ChannelData)
         {
             if (isRead64ChannelData)
             {

@@ -48,14 +48,14 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// Bytes copied by GetPPMUSettimgReg are indexes HIGH_VOLTAGE_START to HIGH_VOLTAGE_END -
         /// 1, i.e. six bytes, shifted by the caller's offset.
         /// </summary>
-        private const int HIGH_VOLTAGE_START = 5;
-        private const int HIGH_VOLTAGE_END = 11;
+        private const int HIGH_VOLTAGE_START = 6;
+        private const int HIGH_VOLTAGE_END = 12;
 
         /// <summary>
         /// Right after the byte at this index (plus offset) an extra 0x0F is inserted, so the
         /// copied run grows from six to seven bytes.
         /// </summary>
-        private const int HIGH_VOLTAGE_CHANGE_INDEX = 7;
+        private const int HIGH_VOLTAGE_CHANGE_INDEX = 8;
         private const int HIGH_PRECISION_INDEX = 3;
 
         private const int MAX_16_BIT_VALUE = 65536;
