@@ -2,3 +2,7 @@
 namespace Ixvotor.Core.Model.FlowLog
 {
 }
+
+namespace Ixvotor.Core.Model.Result
+{
+}
