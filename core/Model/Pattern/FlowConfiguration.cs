@@ -3,7 +3,7 @@ namespace Ixvotor.Core.Model.Pattern
     /// <summary>
     /// 流程配置，由调用方填写
     /// </summary>
-    public class FlowConfiguration
+    public class FlowConfiguration : IFlowConfiguration
     {
         /// <summary>
         /// 启动向量的K7
@@ -19,5 +19,10 @@ namespace Ixvotor.Core.Model.Pattern
         /// 一个向量扇区的行数
         /// </summary>
         public int PAT_SECTOR_SIZE_LINES { get; set; }
+
+        /// <summary>
+        /// 单沿模式杂项时钟的频率区间表
+        /// </summary>
+        public string ACTimingSingeEdgeRangeForMiSC { get; set; }
     }
 }

@@ -565,10 +565,8 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 }
             }
 
-            // Only the merged channel commands are returned. The free-clock bytes built below go
-            // into sendFPGAClkList, which is not returned, but ResultFreeClk still validates and
-            // can throw.
-            List<byte[]> bytes = _patternHardware.GetUnionK7Cmd(linkedLists);
+            // The merged channel commands come first, then the free-run clock commands built below.
+            LinkedList<byte[]> bytes = _patternHardware.GetUnionK7Cmd(linkedLists);
             foreach (var item in bytes)
             {
                 sendList.AddLast(item);
@@ -594,6 +592,10 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 byte[] result_nrz = ResultFreeClk(fPGAClks[2], k7TypeTemp, conefficient_nrz, fPGAClks[1].DriverData, fPGAClks[1].DriverReturn);//单个时钟
                 sendFPGAClkList.AddLast(result1);
                 sendFPGAClkList.AddLast(result_nrz);
+            }
+            foreach (var item in _patternHardware.GetLindK7Cmd(sendFPGAClkList))
+            {
+                sendList.AddLast(item);
             }
 
             if (logger.IsTraceEnabled)
