@@ -98,7 +98,7 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
         /// <returns></returns>
         public byte[] GetBytes()
         {
-            // Layout from bit 0: two 8-bit taps, 5-bit delay tap, five 1-bit flags, 3 zero bits,
+            // Layout from bit 0: two 8-bit taps, 5-bit delay tap, five 1-bit flags, 2 zero bits,
             // 4-bit hfix, filling 32 bits.
             BitVector32 regData = new BitVector32(0);
 
@@ -133,16 +133,16 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
             regData[section8] = CpldSckResetValue;
 
             //reserved
-            BitVector32.Section section9 = BitVector32.CreateSection((short)(Math.Pow(2, 3) - 1), section8);
+            BitVector32.Section section9 = BitVector32.CreateSection((short)(Math.Pow(2, 2) - 1), section8);
             regData[section9] = 0;
 
-            // Bits 29-32 of a 32-bit word: the top bit is the sign bit, so hfix values of 8 or
+            // Bits 28-31 of a 32-bit word: the top bit is the sign bit, so hfix values of 8 or
             // more make Data negative, which still serializes bit-for-bit.
             BitVector32.Section section10 = BitVector32.CreateSection((short)(Math.Pow(2, 4) - 1), section9);
             regData[section10] = CpldHfixPara;
 
             // Big-endian; defaults (taps 0 and 2, delay 15, seeds 1,1,0, reset 1) plus hfix 10
-            // give 0x4A2F0200, sent 4A 2F 02 00.
+            // give 0xA26F0200, sent A2 6F 02 00.
             byte[] cmdBytes = BitConverter.GetBytes(regData.Data);
             Array.Reverse(cmdBytes);
 
