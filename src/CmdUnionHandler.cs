@@ -43,7 +43,7 @@ namespace Ixvotor.Core.Hardware
                         // A channel with fewer commands than the longest falls back to the longest
                         // channel's command at this index, minus its two head bytes, and sets no
                         // flag bit.
-                        list[j].AddRange(commonRf[j].Skip(2));
+                        list[j].AddRange(commonRf.Values.ToList()[j].Skip(2));
                         continue;
                     }
 

@@ -102,8 +102,6 @@ namespace Ixvotor.Core.Hardware.Implementation
 
         private PpmuHarewareRegParserBase _ppmuRegParser;
 
-        private bool _IsHighVoltage;
-
         #endregion 字段
 
         #region 属性
@@ -135,7 +133,6 @@ namespace Ixvotor.Core.Hardware.Implementation
             this._channelRange = channelRange;
             _ppmuVoltageSwitcher = PPMUVoltageSwitcherFactory.Create(isHighVoltage, ppmuTTRMode);
             this._ppmuRegParser = ppmuRegParser;
-            this._IsHighVoltage = isHighVoltage;
         }
 
         /// <summary>
@@ -147,8 +144,8 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <param name="ppmuRegParser">Ppmu寄存器解析器</param>
         public PpmuHardwareBase(RangeDouble forceRange, bool isHighVoltage, bool ppmuTTRMode, PpmuHarewareRegParserBase ppmuRegParser)
         {
-            // This overload leaves _channelRange and _IsHighVoltage at their defaults. Channel
-            // checks and high-voltage index offsets then depend on those defaults.
+            // This overload leaves _channelRange at its default. Channel checks then depend on
+            // that default.
             this._forceRange = forceRange;
             _ppmuVoltageSwitcher = PPMUVoltageSwitcherFactory.Create(isHighVoltage, ppmuTTRMode);
             this._ppmuRegParser = ppmuRegParser;
@@ -526,16 +523,13 @@ namespace Ixvotor.Core.Hardware.Implementation
             byte mode = (byte)(ppmuSettingMeasureMode == PpmuSettingMeasureMode.OSD ? 0 : 1);
 
             result.Add(mode);
-            // On high-voltage hardware the source command has one extra leading byte, so every
-            // copied index shifts by one.
-            int offset = _IsHighVoltage ? 1 : 0;
             result.AddRange(DEFAULT_PPMUSETTING_REG);
-            // Copies six bytes, from index 6 to 11 (7 to 12 for high voltage). After the byte at
-            // index 8 (9 for high voltage) a 0x0F is inserted, giving 7 bytes in all.
-            for (int i = START + offset; i < END + offset; i++)
+            // Copies six bytes, from index 6 to 11, on either voltage. After the byte at index 8
+            // a 0x0F is inserted, giving 7 bytes in all.
+            for (int i = START; i < END; i++)
             {
                 result.Add(cmdPpmu[i]);
-                if (i == CHANGE_INDEX + offset)
+                if (i == CHANGE_INDEX)
                 {
                     result.Add(0x0f);
                 }
@@ -553,9 +547,8 @@ namespace Ixvotor.Core.Hardware.Implementation
                 osKCmdHead[2] = 0x01;
             }
             result.AddRange(osKCmdHead);
-            int offset = _IsHighVoltage ? 1 : 0;
             result.AddRange(DEFAULT_PPMUSETTING_REG);
-            List<byte> cmdPpmuSetting = _ppmuRegParser.GetPPMUSettimgReg(cmdPpmu, offset);
+            List<byte> cmdPpmuSetting = _ppmuRegParser.GetPPMUSettimgReg(cmdPpmu, 0);
             result.AddRange(cmdPpmuSetting);
             result.AddRange(delay.GetBytesByIndex(DELAY_BYTE_COUNT));
             return result;
@@ -570,9 +563,8 @@ namespace Ixvotor.Core.Hardware.Implementation
                 osKCmdHead[2] = 0x01;
             }
             result.AddRange(osKCmdHead);
-            int offset = _IsHighVoltage ? 1 : 0;
             result.AddRange(DEFAULT_PPMUSETTING_REG);
-            List<byte> cmdPpmuSetting = _ppmuRegParser.GetPPMUSettimgReg(cmdPpmu, offset);
+            List<byte> cmdPpmuSetting = _ppmuRegParser.GetPPMUSettimgReg(cmdPpmu, 0);
             result.AddRange(cmdPpmuSetting);
             result.AddRange(delayUs.GetBytesByIndex(DELAY_BYTE_COUNT));
             return result;
@@ -592,9 +584,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             List<byte> result = new List<byte>();
             byte[] osKCmdHead = new byte[] { 0x0E, 0xEE };
             result.AddRange(osKCmdHead);
-            int offset = _IsHighVoltage ? 1 : 0;
             result.AddRange(DEFAULT_PPMUSETTING_REG);
-            List<byte> cmdPpmuSetting = _ppmuRegParser.GetPPMUSettimgReg(cmdPpmu, offset);
+            List<byte> cmdPpmuSetting = _ppmuRegParser.GetPPMUSettimgReg(cmdPpmu, 0);
             result.AddRange(cmdPpmuSetting);
             result.AddRange(delayUs.GetBytesByIndex(DELAY_BYTE_COUNT));
             // Clamp 小电平配置->类似逻辑的P2102配置，Root Cause:ppmu clamp和osPin to Pin V模式处理不一致

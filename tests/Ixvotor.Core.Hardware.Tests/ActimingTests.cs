@@ -215,7 +215,7 @@ namespace Ixvotor.Core.Hardware.Tests
         public void V3BufferUsesCombinedFormatAndCompareEdgesForShortPeriods()
         {
             var ac = new ActimingHardwareV3(new PatternHardware(PatternVersion.K7SYNC_V3));
-            var shortWave = Wave(1, FmtMode.RL, 50);
+            var shortWave = Wave(1, FmtMode.RL, 50, ret: NumberType.One_Double);
             shortWave.Open = NumberType.Pie;
             shortWave.DriverDataValue = 0.25;
             shortWave.DriveReturnValue = 0.75;
@@ -233,6 +233,17 @@ namespace Ixvotor.Core.Hardware.Tests
             Assert.Equal(new byte[] { 0x0E, 0xE6, 0x16, 0, 66, 0, 0, 10, 0, 0, 0, 1, 0 }, frames[4]);
             Assert.Equal(New(0x84, 0x60, 0, 100, 200), frames[5]);
             Assert.Equal(6, frames.Count);
+        }
+
+        [Fact]
+        public void V3ShortPeriodWithEdgesHalfAPeriodApartUsesDutyCycleMode()
+        {
+            var ac = new ActimingHardwareV3(new PatternHardware(PatternVersion.K7SYNC_V3));
+            var chx = new List<FPGACHXInfo> { Wave(1, FmtMode.RL, 50, NumberType.Pie, NumberType.One_Double), Wave(2), Wave(3), Wave(4) };
+            chx[1].IsSend = chx[2].IsSend = chx[3].IsSend = false;
+            var cpx = Enumerable.Range(1, 4).Select(no => Strobe(no, NumberType.Pie, 0)).ToList();
+            // 模式 0 为50%占空比，不带用户百分比
+            Assert.Equal(new byte[] { 0x0E, 0xE6, 0x23, 0, 0, 0, 50, 0, 0, 0, 0, 0, 0, 4, 0, 1, 0 }, ac.GetFPGABuffer(chx, cpx, new List<FPGACLKInfo>(), K7Type.K7_4VCC).First());
         }
 
         [Theory]

@@ -128,8 +128,11 @@ namespace Ixvotor.Core.Hardware.Tests
             var clear4 = hw.ClearErrorMemoryCMD(4).Single();
             var clearHead = v2OrLater ? new byte[] { 0x0E, 0xE6, 0x19, 0x0F, 0x02, 0, 0, 0, 0 } : Bytes(0x0E, 0x54, 0x02, 0x01, 0, 0, 0, 0, 0x00, 0x60, Ff4);
             Assert.Equal(clearHead.Concat(Enumerable.Repeat((byte)0xFF, 12)), clear4);
-            Assert.Equal(hw.ClearErrorMemoryCMD(2).Single(), hw.ClearErrorMemoryAllCMD(2)[3]);
-            Assert.Equal(hw.GetStart(K7Type.SPEED_K7_9), hw.ClearErrorMemoryAllCMD(4)[2]);
+            // 两块板：旧构造器用板码 0x21，V2/V3 用掩码 0x0F
+            var clear2 = (v2OrLater ? clearHead : Bytes(0x0E, 0x21, 0x02, 0x01, 0, 0, 0, 0, 0x00, 0x60, Ff4)).Concat(Enumerable.Repeat((byte)0xFF, 12));
+            Assert.Equal(clear2, hw.ClearErrorMemoryCMD(2).Single());
+            Assert.Equal(clear2, hw.ClearErrorMemoryAllCMD(2)[3]);
+            Assert.Equal(v2OrLater ? new byte[] { 0x0E, 0xE6, 0x18, 0x00, 0x80, 0x0F, 0, 0, 0, 1 } : Bytes(0x0E, 0x54, 0xA0, 0x01, 0, 0, 0, 0x80, 0x00, 0x20, Ff4, 0, 0, 0, 1), hw.ClearErrorMemoryAllCMD(4)[2]);
             Assert.Equal(new byte[] { 0x0E, 0xB1, 0x01 }, hw.GetSendK7Cmd(4));
 
             var lists = new[] { new List<byte[]> { new byte[] { 0x0E, 0x0E, 0xA1 } }, new List<byte[]> { new byte[] { 0x0E, 0x11, 0xB1 } } };
@@ -138,6 +141,9 @@ namespace Ixvotor.Core.Hardware.Tests
             {
                 Assert.Equal(new byte[] { 0x0E, 0x57, 0x0C, 0xA1, 0xB1, 0xA1, 0xA1 }, hw.GetUnionK7Cmd(lists).Single());
                 Assert.Equal(new byte[] { 0x0E, 0x57, 0x0F, 0x01, 0x01, 0x01, 0x01 }, hw.GetLindK7Cmd(starts).Single());
+                // 按通道编号为键的页字典：短的板取最长板同一位置的帧
+                var pages = new[] { new Dictionary<int, byte[]> { [1] = lists[0][0], [2] = new byte[] { 0x0E, 0x0E, 0xA2 } }, new Dictionary<int, byte[]> { [65] = lists[1][0] } };
+                Assert.Equal(new[] { new byte[] { 0x0E, 0x57, 0x0C, 0xA1, 0xB1, 0xA1, 0xA1 }, new byte[] { 0x0E, 0x57, 0x08, 0xA2, 0xA2, 0xA2, 0xA2 } }, hw.GetUnionK7Cmd(pages));
             }
             else
             {

@@ -158,6 +158,9 @@ namespace Ixvotor.Core.Hardware.Tests
             // 0 V is DAC code 0x8000 with the low-voltage offset 42130 and 0x638E with the high-voltage offset 32768
             Assert.Equal(Hex("0E02 003FE4A00F 2193 000F CD8000"), Board256(false).GetPpmuCmd(new[] { 1 }, PpmuMode.ForceV, 0, PpmuIRange.I2mA, VRange.Default, 0, 0, 0));
             Assert.Equal(Hex("0E02 003FE4A00F 2193 000F CD638E"), Board256(true).GetPpmuCmd(new[] { 1 }, PpmuMode.ForceV, 0, PpmuIRange.I2mA, VRange.Default, 0, 0, 0));
+            // 高压板的设置帧复制与低压板相同的字节：模式/量程字节，然后是它自己的DAC码
+            Assert.Equal(Hex("0E03 00 003FE4A00F 2193 000F CD6EEF"), Board256(true).GetPpmuSettingCmd(PpmuMode.FVMI, 1.0, PpmuIRange.I2mA, PpmuSettingMeasureMode.OSD));
+            Assert.Equal(Hex("0EEB01 003FE4A00F 2193 000F CD6EEF 0064"), Board256(true).GetPpmuSettingCmd(PpmuMode.FVMI, 1.0, PpmuIRange.I2mA, 100.0));
         }
     }
 }

@@ -67,8 +67,8 @@ namespace Ixvotor.Core.Hardware.Tests
             Assert.Equal(new byte[] { 0x00, 0x00, 0x01, 0x2C }, new TfxConfig { ExecutionDepthOfTestItemMemForCurrentTf = 300 }.GetBytes());
             Assert.Equal(new byte[] { 0, 0, 0, 0x07 }, new SocRstConfig { ResMst = 1, ResInf = 1, ResOnor = 1 }.GetBytes());
 
-            var cell = new TestItemMemoryCellStructure { OperationType = 4, OnorStateCode = 0x24, OnorCmdCode = 0x9F60, ResidueSectorLinesInPatternOrConfigurationByte = 4 };
-            Assert.Equal(11, cell.GetBytes().Length);
+            var cell = new TestItemMemoryCellStructure { OperationType = 1, OnorStateCode = 0x24, OnorCmdCode = 0x9F60, ResidueSectorLinesInPatternOrConfigurationByte = 4, PatternSectorAddrOrblockEraseAddrOrBramAddr = 0x80000001 };
+            Assert.Equal(new byte[] { 0x12, 0x49, 0xF6, 0x08, 0x00, 0x00, 0x00, 0x10, 0x00, 0x00, 0x04 }, cell.GetBytes());
 
             var head = new PatternHeadCmd().GetBytes(new PatternHead { cycle_num = 0x1234, cpld_index = 0xAB, repeat_num = 0x0345678 });
             Assert.Equal(new byte[] { 0x00, 0x01, 0x23, 0x4A, 0xB0, 0x34, 0x56, 0x78 }, head);

@@ -1,7 +1,7 @@
 namespace Ixvotor.Core.Model.Relay
 {
     /// <summary>
-    /// 逐通道继电器模式; 成员由实现继电器板的调用程序定义
+    /// 逐通道继电器模式; 本库不使用任何成员, 所以不含成员
     /// </summary>
     public enum RelayMode
     {

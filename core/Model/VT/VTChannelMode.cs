@@ -1,7 +1,7 @@
 namespace Ixvotor.Core.Model.VT
 {
     /// <summary>
-    /// VT通道模式; 成员由实现VT板的调用程序定义
+    /// VT通道模式; 本库不使用任何成员, 所以不含成员
     /// </summary>
     public enum VTChannelMode
     {

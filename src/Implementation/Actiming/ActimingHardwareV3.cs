@@ -418,7 +418,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                         {
                             channelState = CombinedFormatConfig.CombinedChannelMode.keep_alive;//保持
                         }
-                        else if (Math.Abs(channelChxInfos[i].DriverReturn - channelChxInfos[i].DriverData) == 0.5)
+                        else if (Math.Abs(channelChxInfos[i].DriverReturn.EnumToDouble() - channelChxInfos[i].DriverData.EnumToDouble()) == 0.5)
                         {
                             channelState = CombinedFormatConfig.CombinedChannelMode.duty_cycle;//占空比50%情况
 

@@ -92,9 +92,8 @@ namespace Ixvotor.Core.Hardware.Model.Memory
             writeBit = 4;
             // Byte 3 joins the lowest nibble of high with the top nibble of mid.
             bytes[3] = (byte)((byte)((high % 16) << writeBit));
-            // With mid's top bit set the arithmetic shift gives a negative value, and the byte
-            // cast keeps only the low 8 bits of it.
-            bytes[3] = (byte)(bytes[3] | (mid >> readBit));
+            // Only mid's top four bits are kept, so its sign bit does not spread into the byte.
+            bytes[3] = (byte)(bytes[3] | ((mid >> readBit) & 0xF));
             readBit = 20;
             bytes[4] = (byte)((mid >> readBit) % 256);
             readBit = 12;
