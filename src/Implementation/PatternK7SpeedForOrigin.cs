@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Ixvotor.Core.Hardware.Interface;
 using Ixvotor.Core.Hardware.Model;
+using Ixvotor.Core.Hardware.Rr;
 
 namespace Ixvotor.Core.Hardware.Implementation
 {
@@ -16,7 +17,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
         }
 
-        public override byte[] GetMemBytes(MemoryCommand memoryCommandClass, ushort writeLen = 0, ushort readLen = 88)
+        public override byte[] GetMemBytes(MemoryCommand memoryCommandClass, ushort writeLen = 0, ushort readLen = (ushort)MemReadByteLen.ONOR_K7)
         {
             return memoryCommandClass.GetMemBytes(writeLen, readLen);
         }
