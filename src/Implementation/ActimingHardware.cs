@@ -248,9 +248,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             var cmd = new RegCommand();
             var regConfig = new FreeRunClkConfig();
             cmd.K7Types = k7Type;
-            // The Zero test reads the configured DriverData, not any replacement taken from
-            // driverValue.
-            if (fPGACLKInfo.DriverData.Equals(NumberType.Zero))
+            // An overridden data edge decides the Zero rule in place of the configured one.
+            if (parameterType.Equals(ParameterType.Int3) ? driverValue == 0 : fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
                 tap2 = tap1;
                 tap1 = 1.0;
@@ -310,16 +309,17 @@ namespace Ixvotor.Core.Hardware.Implementation
             }
             ushort tap2Value = (ushort)Math.Round(fPGACLKInfo.Coefficient * tap2);
             ushort tap3Value = (ushort)Math.Round(fPGACLKInfo.Coefficient * tap3);
-            // The second pair is computed here, but only the first pair is written, so only the
-            // first pair's values affect the returned bytes.
-            var tap4Value = Math.Round(coefficientTaps2 * driver_On2);
-            var tap5Value = Math.Round(coefficientTaps2 * return_On2);
-            // Only the first pair's tap values are range-checked against 255.
-            if (tap2Value <= 255 && tap3Value <= 255)
+            // This clock fills taps 0 and the second pair taps 1.
+            var tap4Value = (ushort)Math.Round(coefficientTaps2 * driver_On2);
+            var tap5Value = (ushort)Math.Round(coefficientTaps2 * return_On2);
+            // Both pairs' tap values are range-checked against 255.
+            if (tap2Value <= 255 && tap3Value <= 255 && tap4Value <= 255 && tap5Value <= 255)
             {
                 var regList = RegListType.ClkFreeChangTapsCfg;
                 regConfig.ClkFreeChangeTaps0 = tap2Value;
                 regConfig.ClkFreeReturnTaps0 = tap3Value;
+                regConfig.ClkFreeChangeTaps1 = tap4Value;
+                regConfig.ClkFreeReturnTaps1 = tap5Value;
                 cmd.RegListTypes = regList;
                 cmd.RegDataBytes = regConfig.GetBytes();
                 return _patternHardware.GetCfgBytes(cmd, (int)FpgaWriteRegValueLength.BIT32);

@@ -692,7 +692,8 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             List<List<byte>> allCmd = new List<List<byte>>();
             int dcLevelViHViLAddress = VOHVOL_STARTADDRESS + dcLevelAddressNumber;
-            if ((dcLevelViHViLAddress - VOHVOLADDRESSOFFSET) < VOHVOL_ENDADDRESS)
+            // VOH and VOL take 8 addresses from the start; the last of them must be in the window.
+            if ((dcLevelViHViLAddress + VOHVOLADDRESSOFFSET - 1) <= VOHVOL_ENDADDRESS)
             {
                 switch (vohvol)
                 {

@@ -142,7 +142,7 @@ namespace Ixvotor.Core.HardWare.Implementation
                 throw new ArgumentOutOfRangeException($"该版本板卡DPS支持的通道数超过上限{_channelMaxLimit}, Channel length={n}");
             }
 
-            int index = channels.Max();
+            int index = channels.DefaultIfEmpty().Max();
             if (index > _channelMaxLimit)
             {
                 throw new ArgumentOutOfRangeException($"该版本板卡DPS支持的通道数超过上限{_channelMaxLimit}, Max channel={index}");

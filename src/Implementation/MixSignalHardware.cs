@@ -95,7 +95,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                     value = 0x02;
                     break;
                 case WaveformType.RZ_50:
-                    value = 0x02;
+                    value = 0x03;
                     break;
                 default:
                     break;

@@ -228,13 +228,13 @@ namespace Ixvotor.Core.Hardware.Implementation
             if (PatternVersion >= PatternVersion.K7SYNC_V2)
             {
                 // Only even indices from 64 to 126 produce a command, giving 32 commands. Each
-                // command carries both a High and a Low setting.
+                // command carries both a High and a Low setting, for channels i - 62 and i - 63.
                 for (int i = 64; i < 128; i++)
                 {
                     if (i != 127 && i % 2 == 0)
                     {
                         AteSoc64CPxConfigNew list64Cpx = new AteSoc64CPxConfigNew();
-                        list64Cpx.SetChx(1);
+                        list64Cpx.SetChx((ushort)(i - 62));
                         list64Cpx.SetExtendedCmpCycleHigh(false);
                         list64Cpx.SetExtendedSmpCycleHigh(0);
                         list64Cpx.SetInputdelayForVohVolHigh(0x06);

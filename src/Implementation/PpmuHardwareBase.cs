@@ -206,8 +206,8 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             // force all 不需要检查channels，其他的如果channels为空，则需要检查
             if (mode.IsForceAll()) return;
-            // An empty array passes without checks; Max/Min would throw on it. A null array
-            // reaches Length and throws, because IsContinueCompileCmd lets null through.
+            // An empty array passes without checks; Max/Min would throw on it. IsContinueCompileCmd
+            // stops a null array before it gets here.
             if (channnels.Length != 0)
             {
                 if (!_channelRange.IsInRange(channnels.Max()) || !_channelRange.IsInRange(channnels.Min()))
@@ -222,7 +222,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         private bool IsContinueCompileCmd(PpmuMode mode, int[] channels)
         {
             // Force All Map是全部通道强制，不需要检查Channels是否空
-            if (mode.IsForceAll() || channels == null || channels.Length != 0)
+            if (mode.IsForceAll() || (channels != null && channels.Length != 0))
             {
                 return true;
             }
@@ -425,8 +425,8 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             int dacCodeOffset = _ppmuVoltageSwitcher.DACCodeOffset;
             int initVoltageOffset = _ppmuVoltageSwitcher.InitVoltageOffsetValue;
-            // An explicitly empty channel array (not null) outside force-all mode yields an empty
-            // command. No range checks are made in that case.
+            // A null or empty channel array outside force-all mode yields an empty command. No
+            // range checks are made in that case.
             if (!IsContinueCompileCmd(mode, channels))
             {
                 return new List<byte>();

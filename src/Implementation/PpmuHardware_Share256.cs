@@ -353,8 +353,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                 throw new ArgumentNullException("PPMU Force channels is null");
             }
 
-            // With a null callBack, channels becomes null here, and DistinctChannels then throws.
-            channels = callBack?.Invoke(channels);
+            channels = callBack?.Invoke(channels) ?? channels;
             channels = DistinctChannels(channels);
 
             var shareChannels = GetPPMUShareChByCh(channels).ToArray();
@@ -647,7 +646,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                 return alChannelCfg;
             }
 
-            channels = callBack?.Invoke(channels);
+            channels = callBack?.Invoke(channels) ?? channels;
 
             channels = channels.Distinct().ToArray();
             alChannelCfg.Add((byte)(channels.Length / 256));

@@ -112,8 +112,11 @@ namespace Ixvotor.Core.Hardware.Tests
             Assert.Equal(frame(new byte[] { 0x60, 0, 100, 200 }), ac.ResultFreeClk(HalfClock, K7Type.Continus4));
             Assert.Equal(frame(new byte[] { 0x60, 0, 25, 100 }), ac.ResultFreeClk(LateClock, K7Type.Continus4, 0.25, dataEdge));
             Assert.Equal(frame(new byte[] { 0x60, 0, 50, 75 }), ac.ResultFreeClk(LateClock, K7Type.Continus4, 0.75, returnEdge));
-            // 三时钟的形式另检查第二对沿，只写本时钟的沿
-            Assert.Equal(frame(new byte[] { 0x60, 0, 50, 100 }), ac.ResultFreeClk(LateClock, K7Type.Continus4, 1000, NumberType.Zero, NumberType.One_Double));
+            // 换值沿改成 0 也按 Zero 处理；Zero 的换值沿改成别的值就不再按 Zero 处理
+            Assert.Equal(frame(new byte[] { 0x60, 0, 100, 100 }), ac.ResultFreeClk(LateClock, K7Type.Continus4, 0, dataEdge));
+            Assert.Equal(frame(new byte[] { 0x60, 0, 50, 100 }), ac.ResultFreeClk(HalfClock, K7Type.Continus4, 0.25, dataEdge));
+            // 三时钟的形式：本时钟的沿写 taps 0，第二对沿(系数 200，Zero/Pie)写 taps 1
+            Assert.Equal(frame(new byte[] { 100, 200, 50, 100 }), ac.ResultFreeClk(LateClock, K7Type.Continus4, 200, NumberType.Zero, NumberType.Pie));
         }
 
         [Fact]
@@ -200,14 +203,14 @@ namespace Ixvotor.Core.Hardware.Tests
             var chx = new List<FPGACHXInfo> { Wave(65), Wave(66), Wave(1), Wave(2) };
             chx[1].IsSend = chx[3].IsSend = false;
             var cpx = new List<FPGACPXInfo> { Strobe(65, NumberType.Zero, 0, true), Strobe(66, NumberType.Pie, 0), Strobe(1, NumberType.Zero, 0), Strobe(2, NumberType.Zero, 0) };
-            var clocks = new List<FPGACLKInfo> { HalfClock, new FPGACLKInfo { Coefficient = 1000, DriverData = NumberType.Zero, DriverReturn = NumberType.One_Double }, LateClock };
+            var clocks = new List<FPGACLKInfo> { HalfClock, new FPGACLKInfo { Coefficient = 200, DriverData = NumberType.Zero, DriverReturn = NumberType.Pie }, LateClock };
             var frames = ac.GetFPGABuffer(chx, cpx, clocks, K7Type.K7_4VCC).ToList();
             Assert.Equal(new byte[] { 0x0E, 0xE6, 0x15, 0, 1, 0, 0, 0, 0, 0, 0, 0, 100, 0, 0 }, frames[0]);
             Assert.Equal(new byte[] { 0x0E, 0xE6, 0x15, 0, 65, 0, 0, 0, 0, 0, 0, 0, 100, 0, 0 }, frames[1]);
             Assert.Equal(new byte[] { 0x0E, 0xE6, 0x16, 0, 66, 0, 0, 10, 0, 0, 0, 1, 0 }, frames[2]);
             // 三个时钟：第一个单独，第三个带第二个的系数与沿
             Assert.Equal(New(0x84, 0x60, 0, 100, 200), frames[3]);
-            Assert.Equal(New(0x84, 0x60, 0, 50, 100), frames[4]);
+            Assert.Equal(New(0x84, 100, 200, 50, 100), frames[4]);
             Assert.Equal(5, frames.Count);
         }
 
@@ -269,6 +272,8 @@ namespace Ixvotor.Core.Hardware.Tests
             // 300*1.0 超过8位
             var wide = new FPGACLKInfo { Coefficient = 300, DriverData = NumberType.Pie, DriverReturn = NumberType.One_Double };
             Assert.StartsWith("位宽溢出", Assert.Throws<System.Exception>(() => ac.ResultFreeClk(wide, K7Type.Continus4)).Message);
+            // 三时钟形式的第二对沿同样不能超过8位
+            Assert.StartsWith("位宽溢出", Assert.Throws<System.Exception>(() => ac.ResultFreeClk(LateClock, K7Type.Continus4, 300, NumberType.Pie, NumberType.One_Double)).Message);
             if (version >= PatternVersion.K7SYNC_V2)
             {
                 var chx = Wave(1, ret: NumberType.One_Double);

@@ -83,6 +83,9 @@ namespace Ixvotor.Core.Hardware.Tests
             Frames(v1.GetFlowDcLevelVohVolCmd(0, VOHVOL.VOL, 4, 100), Pair("2B20", "2B30", d).Concat(Pair("2B40", "2B50", d)).ToArray());
             Frames(v1.GetFlowDcLevelVohVolCmd(0, VOHVOL.VOHVOL, 4, 100),
                 new[] { Four(Fg) }.Concat(Pair("2AE0", "2AF0", d)).Concat(Pair("2B00", "2B10", d)).Concat(Pair("2B20", "2B30", d)).Concat(Pair("2B40", "2B50", d)).ToArray());
+            // VOH/VOL 窗口 686..749：起点 742 写到 749 为止，743 起会写出窗口
+            Frames(v1.GetFlowDcLevelVohVolCmd(56, VOHVOL.VOHVOL, 4, 100).TakeLast(5), Pair("2EC0", "2ED0", d).ToArray());
+            Assert.Throws<ArgumentOutOfRangeException>(() => v1.GetFlowDcLevelVohVolCmd(57, VOHVOL.VOH, 4, 100));
 
             v1.CloseDcLevelFlowDelay(true);
             Assert.Equal(6, v1.GetFlowDcLevelVihVilCmd(0, true, 4, 100).Count);

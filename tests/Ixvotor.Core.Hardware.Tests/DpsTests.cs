@@ -29,6 +29,11 @@ namespace Ixvotor.Core.Hardware.Tests
             // head 0E 01, internal 00, FV/MI/range 000 = 20 13 00, DAC FV + (65536*2.25 + 17.5*42130)/22.5 = 0x0FCD9999, repeat off
             var all = new DpsHardware_32(Window(), false, false).GetDPSCmd(new[] { 1, 2 }, DpsMode.FVMI, 2.25, DpsIRange.IR4000mA, VRange.Default);
             Assert.Equal(new byte[] { 0x0E, 0x01, 0x00, 0x20, 0x13, 0x00, 0xCD, 0x99, 0x99, 0x00, 0x01, 0x00, 0x60, 0x00, 0x00 }, all);
+            // 全通道模式不看通道，空数组也一样
+            Assert.Equal(all, new DpsHardware_32(Window(), false, false).GetDPSCmd(new int[0], DpsMode.FVMI, 2.25, DpsIRange.IR4000mA, VRange.Default));
+            // 阻抗模式的 DAC 用模式寄存器的名字 FZFV/FZFI 与用 FZ 一样
+            var parser = new DpsHardwareRegParser();
+            Assert.Equal(parser.GetDacReg("FZ", 1, DpsIRange.I2mA, 0), parser.GetDacReg("FZFI", 1, DpsIRange.I2mA, 0));
 
             // offset head 38 and system register; FV/MV/2mA = 21 B3 00; DAC 1 V = 0x8B60; 4 repeats, 100/20, offset 0.5 V = 1456; channels 3, 1
             var chosen = new ChannelBoard().GetDPSCmd(new[] { 3, 1, 3 }, DpsMode.CVMV, 1.0, DpsIRange.I2mA, VRange.Default, true, 4, 100, 0.5);
@@ -72,6 +77,9 @@ namespace Ixvotor.Core.Hardware.Tests
             // 10 reads, 300 apart, type 3, chosen channels 2 and 9 = bits 1 and 8
             Assert.Equal(new byte[] { 0x0E, 0x3B, 0x01, 0x00, 0x0A, 0x01, 0x2C, 0x03, 0x01, 0, 0, 0, 0, 0, 0, 0x01, 0x02 },
                 board.GetReadDPSAnalogDataCmd(new[] { 2, 9 }, 10, 300, type));
+            // 不给通道即读全部通道：标志 0，掩码全 0
+            Assert.Equal(new byte[] { 0x0E, 0x3B, 0x01, 0x00, 0x0A, 0x01, 0x2C, 0x03, 0x00, 0, 0, 0, 0, 0, 0, 0, 0 },
+                board.GetReadDPSAnalogDataCmd(new int[0], 10, 300, type));
 
             var parsed = board.ParserAnalogRawData(new byte[] { 0x11, 0x12, 0x91, 0x92, 0x21, 0x22, 0x29, 0x2A }, new[] { 2, 9 }, type);
             Assert.Equal(new[] { MeasureType.Current, MeasureType.Voltage }, parsed.measureType);

@@ -111,6 +111,10 @@ namespace Ixvotor.Core.Hardware.Tests
             v2.GetDefaultConfig(K7Type.K7_4VCC, defaults);
             Assert.Equal(new byte[] { 0x0E, 0xE6, 0x18, 0x00, (byte)RegListType.SYSCLKSMP, 0x0F, 0x5C, 0x10, 0x00, 0x01 }, defaults.First());
             Assert.Equal(5, defaults.Count);
+            // 电压页每帧一对通道：高比较的通道号 2、4 … 64
+            var volVoh = new LinkedList<byte[]>();
+            v2.GetVolVohPage(K7Type.K7_4VCC, volVoh);
+            Assert.Equal(Enumerable.Range(1, 32).Select(n => (byte)(2 * n)), volVoh.Select(f => f[4]));
             Assert.Equal(new byte[] { 0x0E, 0xE6, 0x19, 0x0F, 0x01, 0, 0, 0, 0, 0x80, 0, 0, 0, 0, 0, 0x20, 0, 0, 0xC0, 0 }, v2.GetDirectionSum(12, K7Type.K7_4VCC));
             Assert.Equal(new byte[] { 0x0E, 0xE6, 0x19, 0x0F, 0x03, 0, 0, 0, 5, 0xF0, 0x0F }, v2.GetDirections(5, new byte[] { 0x0F, 0xF0 }, K7Type.K7_4VCC));
         }

@@ -32,6 +32,12 @@ namespace Ixvotor.Core.Hardware.Tests
             // The shared boards name each group of four by its highest channel
             var shared = s128.GetPpmuCmd(new[] { 2, 70 }, PpmuMode.FVMI, 1.0, PpmuIRange.I2mA, VRange.Default, 0, 0, 0, false, 2, 400, 0.1);
             Assert.Equal(perChannel.Take(18).Concat(Hex("02 0004 0088")), shared);
+            // No channels in a per-channel mode, null or empty, gives an empty command
+            Assert.Empty(b256.GetPpmuCmd(null, PpmuMode.FVMI, 1.0, PpmuIRange.I2mA, VRange.Default, 0, 0, 0));
+            // Without a callback the parser takes the channels as given
+            var parser = new PpmuHardware_Share256(ForceRange, ChannelRange, false, false).HarewareRegParser;
+            Assert.Equal(Hex("0002 0204"), parser.GetPPMUSettingChannelConfig(new[] { 3, 3, 5 }, null));
+            Assert.Equal(Hex("02 0004 0008"), parser.GetChannelConfig(new[] { 3, 5 }, null));
 
             Assert.Equal(Hex("0E03 00 003FE4A00F 2193 000F CD8B60"), b256.GetPpmuSettingCmd(PpmuMode.FVMI, 1.0, PpmuIRange.I2mA, PpmuSettingMeasureMode.OSD));
             Assert.Equal(Hex("0EEB00 003FE4A00F 2193 000F CD8B60 0064"), b256.GetPpmuSettingCmd(PpmuMode.FVMI, 1.0, PpmuIRange.I2mA, PpmuSettingMeasureMode.OSD, 100.0));

@@ -132,8 +132,8 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             RegCommand regCommand = new RegCommand();
             FreeRunClkConfig freeRunClkConfig = new FreeRunClkConfig();
             regCommand.K7Types = k7Type;
-            // This test reads the stored DriverData enum, not the possibly replaced Driver_Data.
-            if (fPGACLKInfo.DriverData.Equals((NumberType)0))
+            // An overridden data edge decides the zero-edge rule in place of the stored one.
+            if (parameterType.Equals(ParameterType.DriverData) ? driverValue == 0 : fPGACLKInfo.DriverData.Equals((NumberType)0))
             {
                 Driver_Data = Driver_Return;
                 Driver_Return = 1d;
@@ -695,18 +695,20 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             var data = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverData);
             var returns = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverReturn);
 
-            var data2 = (byte)Math.Round((double)(coefficientTaps2 * driverDataTaps2));
+            var data2 = (ushort)Math.Round((double)(coefficientTaps2 * driverDataTaps2));
 
-            var returns2 = (byte)Math.Round((double)(coefficientTaps2 * driverReturnTaps2));
+            var returns2 = (ushort)Math.Round((double)(coefficientTaps2 * driverReturnTaps2));
 
 
-            // Only this clock's own data and return taps are checked against 8 bits and written to
-            // the command.
-            if (data <= 0xFF && returns <= 0xFF)//位宽是8位，不是8位的取整和小数部分分别配置
+            // Both clocks' data and return taps are checked against 8 bits; this clock fills taps
+            // 0 and the second clock taps 1.
+            if (data <= 0xFF && returns <= 0xFF && data2 <= 0xFF && returns2 <= 0xFF)//位宽是8位，不是8位的取整和小数部分分别配置
             {
                 const RegListType registerList = RegListType.PinByPinLong;
                 freeRunClkConfig.ClkFreeChangeTaps0 = data;
                 freeRunClkConfig.ClkFreeReturnTaps0 = returns;
+                freeRunClkConfig.ClkFreeChangeTaps1 = data2;
+                freeRunClkConfig.ClkFreeReturnTaps1 = returns2;
 
                 regCommand.RegListTypes = registerList;
                 regCommand.RegDataBytes = freeRunClkConfig.GetBytes();

@@ -110,7 +110,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             #region Taps1时，钳位值从高电平开始
             //在taps1时，钳位值从高电平开始而不是原来的低电平开始，这样对taps1没缺点并且还能解决v3版本的taps1收尾相连的初始化问题。
             //时钟变0刷新寄存器时候，钳位达到要求实际接近5%的要求我们反转时钟依然让谐振腔占空比达到40%。
-            if (fPGACLKInfo.DriverData.Equals(NumberType.Zero))
+            if (parameterType.Equals(ParameterType.DriveOnOff) ? driverValue == 0 : fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
                 driveReturn = driveData;
                 driveData = 1;//1代表最小值实际为0但是不为0
@@ -575,7 +575,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
 
             K7Type k7TypeTemp = k7Type;
             // One or two clocks are each configured on their own. With exactly three, clock 0 is
-            // configured alone, and clock 2 is validated together with clock 1's coefficient and
+            // configured alone, and clock 2 is configured together with clock 1's coefficient and
             // edges. Four or more configures none.
             if (fPGAClks.Count > 0 && fPGAClks.Count < 3)
             {
@@ -995,9 +995,9 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             return _patternHardware.GetCfgBytes(regCommand, 32);
         }
         /// <summary>
-        /// Three-clock form. It validates two edge pairs, taps2 (passed in) and taps3 (this clock),
-        /// but only this clock's pair is encoded. Unlike the other overloads, data and return are
-        /// not swapped on read here.
+        /// Three-clock form. It validates and encodes two edge pairs, taps3 (this clock) in taps 0
+        /// and taps2 (passed in) in taps 1. Unlike the other overloads, data and return are not
+        /// swapped on read here.
         /// </summary>
         public byte[] ResultFreeClk(FPGACLKInfo fPGACLKInfo, K7Type k7Type, double coefficientTaps2, NumberType numDataTaps2, NumberType numReturnTaps2)
         {
@@ -1040,11 +1040,15 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             // of 2.5 give 80. Each must fit in 8 bits.
             ushort changeTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveData);
             ushort returnTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveReturn);
-            if (changeTaps <= 255 && returnTaps <= 255)
+            ushort changeTaps2 = (ushort)Math.Round(coefficientTaps2 * driveDataNo);
+            ushort returnTaps2 = (ushort)Math.Round(coefficientTaps2 * driveReturnNo);
+            if (changeTaps <= 255 && returnTaps <= 255 && changeTaps2 <= 255 && returnTaps2 <= 255)
             {
                 var regListType = RegListType.FreeRunClkConfig;
                 freeRunClkConfig.ClkFreeChangeTaps0 = changeTaps;
                 freeRunClkConfig.ClkFreeReturnTaps0 = returnTaps;
+                freeRunClkConfig.ClkFreeChangeTaps1 = changeTaps2;
+                freeRunClkConfig.ClkFreeReturnTaps1 = returnTaps2;
                 regCommand.RegListTypes = regListType;
                 regCommand.RegDataBytes = freeRunClkConfig.GetBytes();
                 return _patternHardware.GetCfgBytes(regCommand, 32);

@@ -521,6 +521,8 @@ namespace Ixvotor.Core.Hardware.Implementation.DPS
                         break;
                     }
                 case "FZ":
+                case "FZFV":
+                case "FZFI":
                     {
                         // Impedance force shifts the force by 11.25 so the -11.25 to 11.25 span
                         // maps onto 0 to 65536 codes above FV.
@@ -540,9 +542,8 @@ namespace Ixvotor.Core.Hardware.Implementation.DPS
             // Casting data / 256 to byte keeps bits 8 to 15, the middle byte.
             dac.Add((byte)(data / 256));
             dac.Add((byte)(data % 256));
-            // This matches "FZ" only; the force-mode register names impedance modes "FZFV" and
-            // "FZFI".
-            if (forceMode.Equals("FZ"))
+            // "FZ" and the force-mode register's impedance names "FZFV" and "FZFI" all match.
+            if (forceMode.StartsWith("FZ"))
             {
                 //FZモードの場合で、DAC--ADDR0(49)=@FH
                 dac[0] = 0xC8;

@@ -36,7 +36,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
             //如果为NULL,则构造空对象
             if (phaseDic == null)
             {
-                phaseDic = new ConcurrentDictionary<ushort, ushort>();
+                _pointDic = new ConcurrentDictionary<ushort, ushort>();
                 return this;
             }
             // Every entry is checked before the dictionary is adopted, so an out-of-range entry

@@ -29,7 +29,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
             //如果为NULL,则构造空对象
             if (phaseDic == null)
             {
-                phaseDic = new ConcurrentDictionary<ushort, ushort>();
+                _pointDic = new ConcurrentDictionary<ushort, ushort>();
                 return this;
             }
             foreach (var item in phaseDic)

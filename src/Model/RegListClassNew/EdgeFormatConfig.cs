@@ -94,7 +94,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
             //如果为空则生成空对象
             if (phaseDic == null)
             {
-                phaseDic = new ConcurrentDictionary<ushort, EdgeFormatInfo>();
+                _edgeFormatInfoDic = new ConcurrentDictionary<ushort, EdgeFormatInfo>();
                 return this;
             }
             foreach (var item in phaseDic)
@@ -116,6 +116,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
         /// <returns></returns>
         public EdgeFormatConfig SetOneEdgeFormatInfo(EdgeFormatInfo edgeFormatInfo)
         {
+            edgeFormatInfo.Validate();
             if (_edgeFormatInfoDic.ContainsKey(edgeFormatInfo.Channel))
             {
                 _edgeFormatInfoDic[edgeFormatInfo.Channel] = edgeFormatInfo;
