@@ -32,7 +32,7 @@ namespace Ixvotor.Core.Hardware.Tests
             // The shared boards name each group of four by its highest channel
             var shared = s128.GetPpmuCmd(new[] { 2, 70 }, PpmuMode.FVMI, 1.0, PpmuIRange.I2mA, VRange.Default, 0, 0, 0, false, 2, 400, 0.1);
             Assert.Equal(perChannel.Take(18).Concat(Hex("02 0004 0088")), shared);
-            // No channels in a per-channel mode, null or empty, gives an empty command
+            // A null channel array in a per-channel mode gives an empty command, as an empty one does
             Assert.Empty(b256.GetPpmuCmd(null, PpmuMode.FVMI, 1.0, PpmuIRange.I2mA, VRange.Default, 0, 0, 0));
             // Without a callback the parser takes the channels as given
             var parser = new PpmuHardware_Share256(ForceRange, ChannelRange, false, false).HarewareRegParser;

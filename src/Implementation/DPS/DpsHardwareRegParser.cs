@@ -505,6 +505,8 @@ namespace Ixvotor.Core.Hardware.Implementation.DPS
             byte dacAddrByRange = GetDacAddressByRange(range);
             double cRange = GetRangeValue(range);
             double val = 0;
+            // FZFV、FZFI 都按 FZ 计算DAC
+            if (forceMode == "FZFV" || forceMode == "FZFI") forceMode = "FZ";
             switch (forceMode)
             {
                 case "FV":
@@ -521,8 +523,6 @@ namespace Ixvotor.Core.Hardware.Implementation.DPS
                         break;
                     }
                 case "FZ":
-                case "FZFV":
-                case "FZFI":
                     {
                         // Impedance force shifts the force by 11.25 so the -11.25 to 11.25 span
                         // maps onto 0 to 65536 codes above FV.
@@ -542,8 +542,7 @@ namespace Ixvotor.Core.Hardware.Implementation.DPS
             // Casting data / 256 to byte keeps bits 8 to 15, the middle byte.
             dac.Add((byte)(data / 256));
             dac.Add((byte)(data % 256));
-            // "FZ" and the force-mode register's impedance names "FZFV" and "FZFI" all match.
-            if (forceMode.StartsWith("FZ"))
+            if (forceMode.Equals("FZ"))
             {
                 //FZモードの場合で、DAC--ADDR0(49)=@FH
                 dac[0] = 0xC8;
