@@ -324,18 +324,16 @@ namespace Ixvotor.Core.HardWare.Implementation
                     break;
                 case DpsMode.CZFVMV:
                     {
-                        List<byte> modeCmd = new List<byte> { };
                         List<byte> modeRangeReg = _dpsRegParser.GetModeRangeReg("FZFV", range, "MV");
                         // This mode ignores force. It always writes the parser's default FZ/MV DAC
                         // register.
                         List<byte> dacCodeReg = _dpsRegParser.GetDefaultFZMVReg();
                         List<byte> rptConfigReg = _dpsRegParser.GetRptConfig(repeatCount, delayTime, repeatOffset, _dacCodeOffset, _repeatRegInitVoltageOffset);
                         List<byte> dpsSetAllCmd = _dpsRegParser.GetChannelConfig(channels);
-                        modeCmd.AddRange(modeRangeReg);
-                        modeCmd.AddRange(dacCodeReg);
-                        modeCmd.AddRange(rptConfigReg);
-                        modeCmd.AddRange(dpsSetAllCmd);
-                        cmd.AddRange(modeCmd);
+                        cmd.AddRange(modeRangeReg);
+                        cmd.AddRange(dacCodeReg);
+                        cmd.AddRange(rptConfigReg);
+                        cmd.AddRange(dpsSetAllCmd);
                     }
                     break;
             }
@@ -612,9 +610,8 @@ namespace Ixvotor.Core.HardWare.Implementation
         /// </summary>
         public List<byte> GetReadAverageCmd( int times, double intervalTime) {
             List<byte> bytes = new List<byte>();
-            byte header = DPS_READ_AVERAGE_CMD_HEAD;
             bytes.Add(DPS_CMD_HIGH_HEAD);
-            bytes.Add(header);
+            bytes.Add(DPS_READ_AVERAGE_CMD_HEAD);
             bytes.Add((byte)(times % 256));
             bytes.Add((byte)(intervalTime / 256));
             bytes.Add((byte)(intervalTime % 256));
@@ -639,7 +636,7 @@ namespace Ixvotor.Core.HardWare.Implementation
 
             List<byte> cmd = new List<byte>();
 
-            byte commandHead = mode.IsForceAll() ? (byte)DPS_ALL_FORCE_CMD_HEAD: DPS_SINGLE_FORCE_CMD_HEAD;
+            byte commandHead = mode.IsForceAll() ? DPS_ALL_FORCE_CMD_HEAD: DPS_SINGLE_FORCE_CMD_HEAD;
             cmd.Add(DPS_CMD_HIGH_HEAD);
             cmd.Add(commandHead);
             cmd.Add(_dpsRegParser.GetInternalReg(range));
@@ -794,8 +791,7 @@ namespace Ixvotor.Core.HardWare.Implementation
         {
             List<byte> cmd = new List<byte>(DEFAULT_CONFIG_CMD_HEAD);
 
-            int[] cs = new int[] { channel };
-            byte[] monitorChannelsCode = GetDpsCurrentMonitorChannelsReg(cs);
+            byte[] monitorChannelsCode = GetDpsCurrentMonitorChannelsReg(new int[] { channel });
             // Note the inversion: EnSample true is sent as 0.
             byte enSampleCode = config.EnSample ? (byte)0x00 : (byte)0x01;
             byte clearErrorCode = config.ClearDPSError ? (byte)0x01 : (byte)0x00 ;
