@@ -142,10 +142,10 @@ namespace Ixvotor.Core.HardWare.Implementation
                 throw new ArgumentOutOfRangeException($"该版本板卡DPS支持的通道数超过上限{_channelMaxLimit}, Channel length={n}");
             }
 
-            int index = channels.DefaultIfEmpty().Max();
-            if (index > _channelMaxLimit)
+            int maxChannel = channels.DefaultIfEmpty().Max();
+            if (maxChannel > _channelMaxLimit)
             {
-                throw new ArgumentOutOfRangeException($"该版本板卡DPS支持的通道数超过上限{_channelMaxLimit}, Max channel={index}");
+                throw new ArgumentOutOfRangeException($"该版本板卡DPS支持的通道数超过上限{_channelMaxLimit}, Max channel={maxChannel}");
             }
 
             return channels;
@@ -759,18 +759,18 @@ namespace Ixvotor.Core.HardWare.Implementation
             cmdCode.Add((channels == null || channels.Length == 0) ? (byte)0 : (byte)1);
 
             //指定通道值(1->320)
-            UInt64 value = 0;
+            UInt64 channelMask = 0;
             // Channel n sets bit n-1 of a 64-bit mask, so channel 1 is bit 0. A shift on UInt64
             // uses only the low 6 bits of its count, so only channels 1 to 64 map to distinct
             // bits.
             foreach (int channel in channels ?? new int[0])
             {
                 int index = channel - 1;
-                value |= (UInt64)1 << index;
+                channelMask |= (UInt64)1 << index;
             }
 
             // Reversed so the mask is sent most significant byte first on little-endian hosts.
-            cmdCode.AddRange(BitConverter.GetBytes(value).Reverse());
+            cmdCode.AddRange(BitConverter.GetBytes(channelMask).Reverse());
 
             return cmdCode;
         }

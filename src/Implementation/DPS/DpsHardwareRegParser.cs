@@ -452,12 +452,12 @@ namespace Ixvotor.Core.Hardware.Implementation.DPS
 
         public List<byte> GetRptConfig(int repeatCount, int delayTime, double repeatOffset, double dacCodeOffset, int initVoltageOffsetValue)
         {
-            List<byte> x = new();
+            List<byte> rptConfig = new();
             double value = CalcRepeatOffsetReg(repeatOffset, dacCodeOffset, initVoltageOffsetValue);
             // Delay is divided by 20 with integer division, so it counts 20-unit steps; for
             // example 100 becomes 5, and any remainder is dropped.
-            x.AddRange(FunctionHandler.HandleRptReg(repeatCount, delayTime / 20, value));
-            return x;
+            rptConfig.AddRange(FunctionHandler.HandleRptReg(repeatCount, delayTime / 20, value));
+            return rptConfig;
         }
 
         /// <summary>
