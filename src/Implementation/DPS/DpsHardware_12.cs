@@ -18,11 +18,11 @@ namespace Ixvotor.Core.Hardware.Implementation.DPS
         public DpsHardware_12(RangeDouble forceRange, bool highVoltageMode, bool dpsTTRMode)
         {
             int dpsCount = 12;//默认12个
-            List<DpsMode> dpsModeRange = new List<DpsMode>() { DpsMode.FV, DpsMode.FI, DpsMode.MV, DpsMode.MI, DpsMode.FZMV, DpsMode.FZMI, DpsMode.MTS, DpsMode.MHZ };
+            List<DpsMode> dpsModes = new List<DpsMode>() { DpsMode.FV, DpsMode.FI, DpsMode.MV, DpsMode.MI, DpsMode.FZMV, DpsMode.FZMI, DpsMode.MTS, DpsMode.MHZ };
 
             // No 60mA entry, although the parser has DAC address and register bits for it.
-            List<DpsIRange> dpsIRange = new List<DpsIRange>() { DpsIRange.I5uA, DpsIRange.I20uA, DpsIRange.I200uA, DpsIRange.I2mA, DpsIRange.I1A };
-            Initialize(dpsModeRange, dpsIRange, forceRange, dpsCount, highVoltageMode, dpsTTRMode);
+            List<DpsIRange> dpsIRanges = new List<DpsIRange>() { DpsIRange.I5uA, DpsIRange.I20uA, DpsIRange.I200uA, DpsIRange.I2mA, DpsIRange.I1A };
+            Initialize(dpsModes, dpsIRanges, forceRange, dpsCount, highVoltageMode, dpsTTRMode);
         }
     }
 }
