@@ -702,7 +702,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             // Any mode other than HighPrecision selects the high-speed DAC head, matching
             // DAC_HIGHSPEED_CMD_HEAD.
-            byte modeByte = mode == PerformanceMode.HighPrecision ? (byte)0X01 : (byte)0X02;
+            byte modeByte = mode == PerformanceMode.HighPrecision ? DAC_HIGHPRECISION_CMD_HEAD : DAC_HIGHSPEED_CMD_HEAD;
 
             List<byte> cmdBytes = new List<byte>()
             {
@@ -754,7 +754,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             // Any mode other than HighPrecision selects the high-speed ADC head, matching
             // ADC_HIGHSPEED_CMD_HEAD.
-            byte modeByte = mode == PerformanceMode.HighPrecision ? (byte)0X03 : (byte)0X04;
+            byte modeByte = mode == PerformanceMode.HighPrecision ? ADC_HIGHPRECISION_CMD_HEAD : ADC_HIGHSPEED_CMD_HEAD;
 
             List<byte> cmdBytes = new List<byte>()
             {
