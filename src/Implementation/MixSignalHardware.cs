@@ -366,11 +366,11 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <summary>
         /// 信号连接通道
         /// </summary>
-        private byte GetSource(Direction source)
+        private byte GetDirection(Direction direction)
         {
             // INPUT and any unlisted direction both encode as 0x00.
             byte value = 0x00;
-            switch (source)
+            switch (direction)
             {
                 case Direction.INPUT:
                     value = 0x00;
@@ -506,10 +506,10 @@ namespace Ixvotor.Core.Hardware.Implementation
                 cmdBytes.Add( (byte)channels[i]);
             }
             //连接方式
-            cmdBytes.Add(GetSource(source));   //Source连接方式      
-            cmdBytes.Add(GetSource(capture));   //Capture连接方式
-            cmdBytes.Add(GetSource(loopback));   //Loopback连接方式
-            cmdBytes.Add(GetSource(pmu));   //PMU连接方式
+            cmdBytes.Add(GetDirection(source));   //Source连接方式      
+            cmdBytes.Add(GetDirection(capture));   //Capture连接方式
+            cmdBytes.Add(GetDirection(loopback));   //Loopback连接方式
+            cmdBytes.Add(GetDirection(pmu));   //PMU连接方式
 
             return cmdBytes;
         }
