@@ -322,10 +322,10 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <summary>
         /// 电压单位
         /// </summary>
-        private byte GetVoltage(VoltageUnit voltage)
+        private byte GetVoltageUnit(VoltageUnit unit)
         {
             byte value = 0x00;
-            switch (voltage)
+            switch (unit)
             {
                 case VoltageUnit.mV:
                     value = 0x01;
@@ -604,7 +604,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                     default:
                         break;
                 }
-                cmdBytes.Add(GetVoltage(amplitudeUnit));  //幅值
+                cmdBytes.Add(GetVoltageUnit(amplitudeUnit));  //幅值
                 // The amplitude is truncated toward zero to an int and only its low 16 bits are
                 // sent, high byte first, so 1234.9 becomes 0x04 0xD2 and values above 65535 wrap.
                 cmdBytes.AddRange(Int32ToInt16((int)amplitude));
@@ -729,13 +729,13 @@ namespace Ixvotor.Core.Hardware.Implementation
             //增益
             cmdBytes.Add(GetGainValue(gain));
             //偏移电压单位
-            cmdBytes.Add(GetVoltage(commonVoltageUnit));
+            cmdBytes.Add(GetVoltageUnit(commonVoltageUnit));
             //偏移电压
             cmdBytes.AddRange(Int32ToInt16((int)commonVoltage));
             //触发模式
             cmdBytes.Add(GetTrigger(trigger));
             //静态电压单位
-            cmdBytes.Add(GetVoltage(staticVoltageUnit));
+            cmdBytes.Add(GetVoltageUnit(staticVoltageUnit));
             //静态电压
             cmdBytes.AddRange(Int32ToInt16((int)staticVoltage));
             //波形频率单位
