@@ -301,11 +301,10 @@ namespace Ixvotor.Core.Hardware.Implementation
             byte[] ppmuClampV_Toggle = new byte[] { 0x0E, 0x02, 0x00, 0x3F, 0xE4, 0xA0, 0x0F, 0xDD, 0x91, 0x11, 0x0F, 0xDD, 0xCF, 0xA4 };
             byte[] ppmuClampI_Toggle = new byte[] { 0x0E, 0x02, 0x00, 0x3F, 0xE4, 0xA0, 0x0F, 0x22, 0x33, 0x00, 0x0F, 0xDC, 0xAD, 0x83 };
             byte[] ppmuClampCmd = null;
-            PpmuHarewareRegParserBase ppmuRegParserBase = _ppmuRegParser;
             switch (ppmuClampMode)
             {
                 case PpmuClampMode.V_PPMU_CLAMP:
-                    double dacCodeV_clamp = ppmuRegParserBase.GetDacCodeValue(clampValue, dacCodeOffset);
+                    double dacCodeV_clamp = _ppmuRegParser.GetDacCodeValue(clampValue, dacCodeOffset);
                     // END is 0x0C, so the DAC code high byte goes to index 12 and the low byte to
                     // index 13. Example: a code of 0x1234 writes 0x12 to byte 12 and 0x34 to byte
                     // 13.
@@ -315,7 +314,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                     break;
 
                 case PpmuClampMode.I_PPMU_CLAMP:
-                    double dacCodeI_clamp = ppmuRegParserBase.CalcCurrentClamp(clampValue);
+                    double dacCodeI_clamp = _ppmuRegParser.CalcCurrentClamp(clampValue);
                     ppmuClampI_Toggle[END] = (byte)(dacCodeI_clamp / 256);
                     ppmuClampI_Toggle[13] = (byte)(dacCodeI_clamp % 256);
                     ppmuClampCmd = ppmuClampI_Toggle;
@@ -326,7 +325,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                     // instead of 0xDD). The bytes that are then written go to positions 12 and 13,
                     // as in V_PPMU_CLAMP.
                     ppmuClampV_Toggle = new byte[] { 0x0E, 0x02, 0x00, 0x3F, 0xE4, 0xA0, 0x0F, 0xDD, 0x91, 0x11, 0x0F, 0xD5, 0xCF, 0xA4 };
-                    double dacCodeV_clampH = ppmuRegParserBase.GetDacCodeValue(clampValue, dacCodeOffset);
+                    double dacCodeV_clampH = _ppmuRegParser.GetDacCodeValue(clampValue, dacCodeOffset);
                     ppmuClampV_Toggle[END] = (byte)(dacCodeV_clampH / 256);
                     ppmuClampV_Toggle[13] = (byte)(dacCodeV_clampH % 256);//底数
                     ppmuClampCmd = ppmuClampV_Toggle;
@@ -336,7 +335,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                     // This template differs from I_PPMU_CLAMP only at byte 11 (0xD4 instead of
                     // 0xDC). The current clamp code goes to positions 12 and 13.
                     ppmuClampI_Toggle = new byte[] { 0x0E, 0x02, 0x00, 0x3F, 0xE4, 0xA0, 0x0F, 0x22, 0x33, 0x00, 0x0F, 0xD4, 0xAD, 0x83 };
-                    double dacCodeV_clampL = ppmuRegParserBase.CalcCurrentClamp(clampValue);
+                    double dacCodeV_clampL = _ppmuRegParser.CalcCurrentClamp(clampValue);
                     ppmuClampI_Toggle[END] = (byte)(dacCodeV_clampL / 256);
                     ppmuClampI_Toggle[13] = (byte)(dacCodeV_clampL % 256);
                     ppmuClampCmd = ppmuClampI_Toggle;
@@ -751,14 +750,13 @@ namespace Ixvotor.Core.Hardware.Implementation
         public virtual List<byte> GetPinToPinPpmuSettingCmd(int[] channels, PpmuMode ppmuMode, double value, PpmuIRange ppmuRange, double delayUs)
         {
             int dacCodeOffset = _ppmuVoltageSwitcher.DACCodeOffset;
-            PpmuHarewareRegParserBase ppmuRegParserBase = _ppmuRegParser;
             List<byte> captureCmd = new List<byte>() { 0x0E, 0xEE };
-            captureCmd.AddRange(ppmuRegParserBase.GetPinToPinPpmuSettingSystemReg());            // Clamp 小电平配置
-            captureCmd.AddRange(ppmuRegParserBase.GetPPMUSettingModeRangeReg(ppmuMode, ppmuRange));
-            captureCmd.AddRange(ppmuRegParserBase.GettPPMUSettingDacReg(ppmuMode, value, ppmuRange, dacCodeOffset));
+            captureCmd.AddRange(_ppmuRegParser.GetPinToPinPpmuSettingSystemReg());            // Clamp 小电平配置
+            captureCmd.AddRange(_ppmuRegParser.GetPPMUSettingModeRangeReg(ppmuMode, ppmuRange));
+            captureCmd.AddRange(_ppmuRegParser.GettPPMUSettingDacReg(ppmuMode, value, ppmuRange, dacCodeOffset));
             // 不带DC_REPEAT_RUN_COMMAND的DELAY
-            captureCmd.AddRange(ppmuRegParserBase.GetDelayUsConfig((int)delayUs));
-            captureCmd.AddRange(ppmuRegParserBase.GetPPMUSettingChannelConfig(channels, ConvertToHardwareChannels));
+            captureCmd.AddRange(_ppmuRegParser.GetDelayUsConfig((int)delayUs));
+            captureCmd.AddRange(_ppmuRegParser.GetPPMUSettingChannelConfig(channels, ConvertToHardwareChannels));
             return captureCmd;
         }
 
@@ -823,15 +821,14 @@ namespace Ixvotor.Core.Hardware.Implementation
             // 1500 mV, written as 0x05 0xDC. Negative or fractional values are truncated by the
             // byte casts.
             double forceMV = otherPinVoltage.Convert("V", "mV");
-            PpmuHarewareRegParserBase ppmuRegParserBase = _ppmuRegParser;
             List<byte> ppmuCmd = new List<byte>(DEFAULT_PPMUSETTING_CMD_HEAD);
             PPMUForceRegMode ppmuForceRegMode = mode.GetForceModeReg();
             int dacCodeOffset = _ppmuVoltageSwitcher.DACCodeOffset;
             bool isRegClipWhenFAby = mode.IsForceAll();// FAby模式是是否下锁Clip
-            List<byte> systemReg = ppmuRegParserBase.GetSystemReg(vRange, isRegClipWhenFAby);
+            List<byte> systemReg = _ppmuRegParser.GetSystemReg(vRange, isRegClipWhenFAby);
             byte offsetFlagReg = testMode == TestMode.Voltage ? (byte)0x01 : (byte)0x02;
-            List<byte> modeRangeReg = ppmuRegParserBase.GetModeRangeReg(mode, range);
-            List<byte> dacReg = ppmuRegParserBase.GetDacReg(ppmuForceRegMode, force, range, dacCodeOffset);
+            List<byte> modeRangeReg = _ppmuRegParser.GetModeRangeReg(mode, range);
+            List<byte> dacReg = _ppmuRegParser.GetDacReg(ppmuForceRegMode, force, range, dacCodeOffset);
             ppmuCmd.Add(offsetFlagReg);
             ppmuCmd.Add((byte)(forceMV / 256));
             ppmuCmd.Add((byte)(forceMV % 256));
@@ -841,7 +838,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // register.
             ppmuCmd.Add(0x00);
             ppmuCmd.AddRange(dacReg);
-            ppmuCmd.AddRange(ppmuRegParserBase.GetDelayUsConfig((int)delayUs));
+            ppmuCmd.AddRange(_ppmuRegParser.GetDelayUsConfig((int)delayUs));
             if (mode.IsForceAll())
             {
                 // In force-all mode the channel configuration is replaced by two zero bytes, which
@@ -851,7 +848,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             }
             else
             {
-                ppmuCmd.AddRange(ppmuRegParserBase.GetPPMUSettingChannelConfig(channels, ConvertToHardwareChannels));
+                ppmuCmd.AddRange(_ppmuRegParser.GetPPMUSettingChannelConfig(channels, ConvertToHardwareChannels));
             }
             return ppmuCmd;
         }
