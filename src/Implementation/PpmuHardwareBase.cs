@@ -250,9 +250,9 @@ namespace Ixvotor.Core.Hardware.Implementation
                 // throws.
                 var indexArray = MAX_ARRAY_INDEX - (index / BYTE_BIT_COUNT);
                 var indexArrayOffset = index % BYTE_BIT_COUNT;
-                int flag = 0x00;
-                flag |= 1 << indexArrayOffset;
-                channelIndex[indexArray] = Convert.ToByte(channelIndex[indexArray] | flag);
+                int bitMask = 0x00;
+                bitMask |= 1 << indexArrayOffset;
+                channelIndex[indexArray] = Convert.ToByte(channelIndex[indexArray] | bitMask);
             }
             resultList.AddRange(channelIndex);
             return resultList;
@@ -335,9 +335,9 @@ namespace Ixvotor.Core.Hardware.Implementation
                     // This template differs from I_PPMU_CLAMP only at byte 11 (0xD4 instead of
                     // 0xDC). The current clamp code goes to positions 12 and 13.
                     ppmuClampI_Toggle = new byte[] { 0x0E, 0x02, 0x00, 0x3F, 0xE4, 0xA0, 0x0F, 0x22, 0x33, 0x00, 0x0F, 0xD4, 0xAD, 0x83 };
-                    double dacCodeV_clampL = _ppmuRegParser.CalcCurrentClamp(clampValue);
-                    ppmuClampI_Toggle[END] = (byte)(dacCodeV_clampL / 256);
-                    ppmuClampI_Toggle[13] = (byte)(dacCodeV_clampL % 256);
+                    double dacCodeI_clampH = _ppmuRegParser.CalcCurrentClamp(clampValue);
+                    ppmuClampI_Toggle[END] = (byte)(dacCodeI_clampH / 256);
+                    ppmuClampI_Toggle[13] = (byte)(dacCodeI_clampH % 256);
                     ppmuClampCmd = ppmuClampI_Toggle;
                     break;
 
@@ -604,17 +604,17 @@ namespace Ixvotor.Core.Hardware.Implementation
             boardCmd.AddRange(CMD_HEAD);
             byte[] normalModeChannels = new byte[MAX_ARRAY_INDEX + 1];
             byte[] tristateModeChannels = new byte[MAX_ARRAY_INDEX + 1];
-            int flag = 0xFF;
+            int bitMask = 0xFF;
             markChannels = ConvertToHardwareChannels(markChannels);
             foreach (int channel in markChannels)
             {
-                flag = 0xFF;
+                bitMask = 0xFF;
                 var index = channel - 1;
                 var indexArray = MAX_ARRAY_INDEX - (index / BYTE_BIT_COUNT);
                 var indexArrayOffset = index % BYTE_BIT_COUNT;
-                flag ^= 1 << indexArrayOffset;
+                bitMask ^= 1 << indexArrayOffset;
                 // 0XFE
-                tristateModeChannels[indexArray] = Convert.ToByte(tristateModeChannels[indexArray] & flag);
+                tristateModeChannels[indexArray] = Convert.ToByte(tristateModeChannels[indexArray] & bitMask);
             }
 
             // Every channel from 1 to the channel range maximum that is not in the mark list gets
@@ -623,13 +623,13 @@ namespace Ixvotor.Core.Hardware.Implementation
             var markRange = Enumerable.Range(1, _channelRange.Max).Where(t => !markChannels.Contains(t));
             foreach (int channel in markRange)
             {
-                flag = 0x00;
+                bitMask = 0x00;
                 var index = channel - 1;
                 var indexArray = MAX_ARRAY_INDEX - (index / BYTE_BIT_COUNT);
                 var indexArrayOffset = index % BYTE_BIT_COUNT;
-                flag |= 1 << indexArrayOffset;
+                bitMask |= 1 << indexArrayOffset;
                 // 0X01
-                tristateModeChannels[indexArray] = Convert.ToByte(tristateModeChannels[indexArray] | flag);
+                tristateModeChannels[indexArray] = Convert.ToByte(tristateModeChannels[indexArray] | bitMask);
             }
             boardCmd.AddRange(tristateModeChannels);
             // The normal-mode mask is never written, so it is always sent as 32 zero bytes after
@@ -764,13 +764,13 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             // The first two bytes of the reply are a flag and are skipped. A reply shorter than
             // two bytes makes the array length negative and throws.
-            byte[] baomingParserData = new byte[rawData.Length - LAST_PACKET_FLAG_LENGTH];
-            Array.Copy(rawData, LAST_PACKET_FLAG_LENGTH, baomingParserData, 0, baomingParserData.Length);
+            byte[] replyData = new byte[rawData.Length - LAST_PACKET_FLAG_LENGTH];
+            Array.Copy(rawData, LAST_PACKET_FLAG_LENGTH, replyData, 0, replyData.Length);
             int[] shareMinChannels = _ppmuRegParser.GetShareMinChannels(channels).ToArray();
             // The shared channels are remapped to hardware numbering so that they line up with the
             // order of the reply data.
             shareMinChannels = ConvertToHardwareChannels(shareMinChannels);
-            return DCConverHelper.ExtensionMeasureBytes(baomingParserData, shareMinChannels, measureType, GetMaxDataLength());
+            return DCConverHelper.ExtensionMeasureBytes(replyData, shareMinChannels, measureType, GetMaxDataLength());
         }
 
         public byte[] ParseMeasureRawData(byte[] rawData, bool isRead64ChannelData)
@@ -820,7 +820,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // The other-pin voltage is given in V and sent in mV as two bytes. Example: 1.5 V is
             // 1500 mV, written as 0x05 0xDC. Negative or fractional values are truncated by the
             // byte casts.
-            double forceMV = otherPinVoltage.Convert("V", "mV");
+            double otherPinVoltageMV = otherPinVoltage.Convert("V", "mV");
             List<byte> ppmuCmd = new List<byte>(DEFAULT_PPMUSETTING_CMD_HEAD);
             PPMUForceRegMode ppmuForceRegMode = mode.GetForceModeReg();
             int dacCodeOffset = _ppmuVoltageSwitcher.DACCodeOffset;
@@ -830,8 +830,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             List<byte> modeRangeReg = _ppmuRegParser.GetModeRangeReg(mode, range);
             List<byte> dacReg = _ppmuRegParser.GetDacReg(ppmuForceRegMode, force, range, dacCodeOffset);
             ppmuCmd.Add(offsetFlagReg);
-            ppmuCmd.Add((byte)(forceMV / 256));
-            ppmuCmd.Add((byte)(forceMV % 256));
+            ppmuCmd.Add((byte)(otherPinVoltageMV / 256));
+            ppmuCmd.Add((byte)(otherPinVoltageMV % 256));
             ppmuCmd.AddRange(systemReg);
             ppmuCmd.AddRange(modeRangeReg);
             // A zero flag byte stands in the place where GetPpmuCmd puts its default flag
