@@ -252,17 +252,17 @@ namespace Ixvotor.Core.Hardware.Implementation
             List<byte> cmd = new List<byte>();
 
             //获取力的模式，force_mode，mode：FV、FI、FZFV、FZFI
-            string forceModeRegReg = GetForceModeReg(forceMode);
+            string forceModeReg = GetForceModeReg(forceMode);
 
             //获取测量范围，
-            string rngRegReg = GetRangeReg(range);
+            string rangeReg = GetRangeReg(range);
 
             //获取测量模式， measureMode: MI  MV  MTS MHZ
             string measModeReg = GetMeasModeReg(measureMode);
 
             //自锁命令
-            string byte2 = "001" + forceModeRegReg + "0" + rngRegReg.Substring(0, 2);
-            string byte3 = rngRegReg.Substring(2, 1) + measModeReg + "10011";
+            string byte2 = "001" + forceModeReg + "0" + rangeReg.Substring(0, 2);
+            string byte3 = rangeReg.Substring(2, 1) + measModeReg + "10011";
 
             cmd.Add(Convert.ToByte(Convert.ToInt32(byte2, 2)));
             cmd.Add(Convert.ToByte(Convert.ToInt32(byte3, 2)));
@@ -311,14 +311,14 @@ namespace Ixvotor.Core.Hardware.Implementation
             //获取力的模式，force_mode，mode：FV、FI、FZFV、FZFI
             var forceReg = GetForceModeReg(ppmuMode.GetForceModeReg());
             //获取测量范围，
-            var rngRegReg = GetRangeReg(range);
+            var rangeReg = GetRangeReg(range);
 
             //获取测量模式， measureMode: MI  MV  MTS MHZ
             var measModeReg = GetMeasModeReg(ppmuMode.GetMeasureModeReg());
 
             //自锁命令
-            string byte2 = "001" + forceReg + "0" + rngRegReg.Substring(0, 2);
-            string byte3 = rngRegReg.Substring(2, 1) + measModeReg + "10011";
+            string byte2 = "001" + forceReg + "0" + rangeReg.Substring(0, 2);
+            string byte3 = rangeReg.Substring(2, 1) + measModeReg + "10011";
 
             cmd.Add(Convert.ToByte(Convert.ToInt32(byte2, 2)));
             cmd.Add(Convert.ToByte(Convert.ToInt32(byte3, 2)));
@@ -536,8 +536,7 @@ namespace Ixvotor.Core.Hardware.Implementation
 
         public int[] DistinctChannels(int[] channels)
         {
-            channels = channels.Distinct().ToArray();
-            return channels;
+            return channels.Distinct().ToArray();
         }
 
         /// <summary>
@@ -618,17 +617,15 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// </summary>
         public List<byte> GetPPMUSettingModeRangeReg(Core.Model.Ppmu.PpmuMode ppmuMode, Core.Model.Ppmu.PpmuIRange range)
         {
-            List<byte> cmd = new List<byte>();
-            var (forceMode, measModeReg) = GetForceAndMeasureMode(ppmuMode);
+            var (forceMode, measureMode) = GetForceAndMeasureMode(ppmuMode);
 
-            cmd = GetModeRangeReg(forceMode, range, measModeReg);
+            List<byte> cmd = GetModeRangeReg(forceMode, range, measureMode);
             cmd.Add(0);
             return cmd;
         }
 
         public List<byte> GettPPMUSettingDacReg(Core.Model.Ppmu.PpmuMode ppmuMode, double force, Core.Model.Ppmu.PpmuIRange range, double dacOffset)
         {
-            var forceMode = GetDACForceMode(ppmuMode);
             return GetDacReg(ppmuMode.GetForceModeReg(), force, range, dacOffset);
         }
 
