@@ -15,7 +15,6 @@ namespace Ixvotor.Core.Hardware.Implementation
 
         protected override List<int> GetPPMUShareChByCh(int[] channels)
         {
-            bool addFlag = true;
             bool[] chArr = new bool[PPMU_MAX_GROUP_CHANNEL_COUNT];
 
             for (int ch = 0; ch < channels.Length; ch++)
@@ -27,7 +26,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                 {
                     index--;
                 }
-                chArr[index] |= addFlag;
+                chArr[index] = true;
             }
 
             List<int> result = new List<int>();
@@ -45,7 +44,6 @@ namespace Ixvotor.Core.Hardware.Implementation
 
         protected override List<int> GetPPMUOSPinToPinShareChByCh(int[] channels)
         {
-            bool addFlag = true;
             bool[] chArr = new bool[PPMU_MAX_GROUP_CHANNEL_COUNT];
 
             for (int ch = 0; ch < channels.Length; ch++)
@@ -55,7 +53,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                 {
                     index--;
                 }
-                chArr[index] |= addFlag;
+                chArr[index] = true;
             }
 
             List<int> result = new List<int>();
@@ -74,7 +72,6 @@ namespace Ixvotor.Core.Hardware.Implementation
 
         public override List<int> GetShareMinChannels(int[] channels)
         {
-            bool addFlag = true;
             List<int> shareMinChannels = new List<int>();
             bool[] chArr = new bool[PPMU_MAX_GROUP_CHANNEL_COUNT];
             for (int ch = 0; ch < channels.Length; ch++)
@@ -84,7 +81,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                 {
                     index--;
                 }
-                chArr[index] |= addFlag;
+                chArr[index] = true;
             }
             for (int i = 0; i < chArr.Length; i++)
             {
