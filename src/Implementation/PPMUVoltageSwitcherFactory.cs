@@ -35,18 +35,18 @@ namespace Ixvotor.Core.Hardware.Implementation
 
             if (isForceAll)
             {
-                byte flag = ppmuOffset ? PPMU_OFFSET_CMD_HEAD : DEFAULT_PPMU_ALL_CMDHEAD;
+                byte headByte = ppmuOffset ? PPMU_OFFSET_CMD_HEAD : DEFAULT_PPMU_ALL_CMDHEAD;
                 cmdHeads.Add(DEFAULT_PPMU_CMD_HEAD_FIRST);
-                cmdHeads.Add(flag);//所有通道
+                cmdHeads.Add(headByte);//所有通道
             }
             else
             {
                 // TTR mode takes precedence over ppmuOffset for per-channel commands; force-all
                 // ignores TTR.
-                byte flag = _ppmuTTRMode ? DEFAULT_PPMU_CH_TTR_CMD_HEAD : ppmuOffset ? PPMU_OFFSET_CMD_HEAD : DEFAULT_PPMU_CH_CMDHEAD;
+                byte headByte = _ppmuTTRMode ? DEFAULT_PPMU_CH_TTR_CMD_HEAD : ppmuOffset ? PPMU_OFFSET_CMD_HEAD : DEFAULT_PPMU_CH_CMDHEAD;
 
                 cmdHeads.Add(DEFAULT_PPMU_CMD_HEAD_FIRST);
-                cmdHeads.Add(flag);//指定通道
+                cmdHeads.Add(headByte);//指定通道
             }
 
             return cmdHeads;
