@@ -458,8 +458,8 @@ namespace Ixvotor.Core.Hardware.Implementation
                     dacData = GetDacCodeValue(force, dacOffset);
                     break;
                 case PPMUForceRegMode.FI:
-                    // 264929280 is not FV (2.650931200e8 = 265093120) but 163840, i.e. 2.5 ×
-                    // 65536, below it.
+                    // Zero current starts at 264929280, which is 163840 (2.5 × 65536) below FV's
+                    // base code 265093120.
                     dacData = 264929280.0 + 1000000.0 * force * rngValue * CURRENT_GAIN * CURPARA5 / 22500000.0;
                     break;
                 case PPMUForceRegMode.FZ:
