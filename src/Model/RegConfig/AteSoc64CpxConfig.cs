@@ -51,18 +51,18 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
         public byte[] GetBytes()
         {
             BitVector32 bitVector32 = new BitVector32(0);//初始化
-            BitVector32.Section i5 = BitVector32.CreateSection(31);
-            bitVector32[i5] = Idelaye2TapForVolx;//assign
-            BitVector32.Section i3 = BitVector32.CreateSection(31, i5);
-            bitVector32[i3] = CoarseInputDelayForVolx;//assign
-            BitVector32.Section i2 = BitVector32.CreateSection(63, i3);
-            bitVector32[i2] = Reserved4;//assign
-            BitVector32.Section i15 = BitVector32.CreateSection(31, i2);
-            bitVector32[i15] = Idelaye2TapForVohx;//assign
-            BitVector32.Section i9 = BitVector32.CreateSection(31, i15);
-            bitVector32[i9] = CoarseInputDelayForVohx;//assign
-            BitVector32.Section i12 = BitVector32.CreateSection(63, i9);
-            bitVector32[i12] = Reserved1;//assign
+            BitVector32.Section i1 = BitVector32.CreateSection(31);
+            bitVector32[i1] = Idelaye2TapForVolx;//assign
+            BitVector32.Section i2 = BitVector32.CreateSection(31, i1);
+            bitVector32[i2] = CoarseInputDelayForVolx;//assign
+            BitVector32.Section i3 = BitVector32.CreateSection(63, i2);
+            bitVector32[i3] = Reserved4;//assign
+            BitVector32.Section i4 = BitVector32.CreateSection(31, i3);
+            bitVector32[i4] = Idelaye2TapForVohx;//assign
+            BitVector32.Section i5 = BitVector32.CreateSection(31, i4);
+            bitVector32[i5] = CoarseInputDelayForVohx;//assign
+            BitVector32.Section i6 = BitVector32.CreateSection(63, i5);
+            bitVector32[i6] = Reserved1;//assign
             // On a little-endian host BitConverter yields the least significant byte first.
             // Reversing it puts the most significant byte first, as the hardware expects.
             var bits = BitConverter.GetBytes(bitVector32.Data);

@@ -44,14 +44,14 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
         public byte[] GetBytes()
         {
             BitVector32 bitVector32 = new BitVector32(0);//初始化
-            BitVector32.Section i3 = BitVector32.CreateSection(255);
-            bitVector32[i3] = ClkFreeReturnTaps0;//assign
-            BitVector32.Section i6 = BitVector32.CreateSection(255, i3);
-            bitVector32[i6] = ClkFreeChangeTaps0;//assign
-            BitVector32.Section i12 = BitVector32.CreateSection(255, i6);
-            bitVector32[i12] = ClkFreeReturnTaps1;//assign
-            BitVector32.Section i15 = BitVector32.CreateSection(255, i12);
-            bitVector32[i15] = ClkFreeChangeTaps1;//assign
+            BitVector32.Section i1 = BitVector32.CreateSection(255);
+            bitVector32[i1] = ClkFreeReturnTaps0;//assign
+            BitVector32.Section i2 = BitVector32.CreateSection(255, i1);
+            bitVector32[i2] = ClkFreeChangeTaps0;//assign
+            BitVector32.Section i3 = BitVector32.CreateSection(255, i2);
+            bitVector32[i3] = ClkFreeReturnTaps1;//assign
+            BitVector32.Section i4 = BitVector32.CreateSection(255, i3);
+            bitVector32[i4] = ClkFreeChangeTaps1;//assign
             var bits = BitConverter.GetBytes(bitVector32.Data);
             Array.Reverse(bits);
             return bits;

@@ -80,20 +80,20 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
             BitVector32 bitVector32 = new BitVector32(0);//初始化
             BitVector32.Section i1 = BitVector32.CreateSection(7);
             bitVector32[i1] = BitsLipTapsForOnor02468ace;//assign
-            BitVector32.Section i5 = BitVector32.CreateSection(31, i1);
-            bitVector32[i5] = SiIdelaye2TapsForOnor02468ace;//assign
-            BitVector32.Section i3 = BitVector32.CreateSection(31, i5);
+            BitVector32.Section i2 = BitVector32.CreateSection(31, i1);
+            bitVector32[i2] = SiIdelaye2TapsForOnor02468ace;//assign
+            BitVector32.Section i3 = BitVector32.CreateSection(31, i2);
             bitVector32[i3] = DqsIdelaye2ForOnor02468ace;//assign
-            BitVector32.Section i24 = BitVector32.CreateSection(7, i3);
-            bitVector32[i24] = OsrShiftTapsForOnor02468ace;//assign
-            BitVector32.Section i15 = BitVector32.CreateSection(7, i24);
-            bitVector32[i15] = BitsLipTapsForOnor13579bdf;//assign
-            BitVector32.Section i17 = BitVector32.CreateSection(31, i15);
-            bitVector32[i17] = SiIdelaye2TapsForOnor13579bdf;//assign
-            BitVector32.Section i10 = BitVector32.CreateSection(31, i17);
-            bitVector32[i10] = DqsIdelaye2ForOnor13579bdf;//assign
-            BitVector32.Section i20 = BitVector32.CreateSection(7, i10);
-            bitVector32[i20] = OsrShiftTapsForOnor13579bdf;//assign
+            BitVector32.Section i4 = BitVector32.CreateSection(7, i3);
+            bitVector32[i4] = OsrShiftTapsForOnor02468ace;//assign
+            BitVector32.Section i5 = BitVector32.CreateSection(7, i4);
+            bitVector32[i5] = BitsLipTapsForOnor13579bdf;//assign
+            BitVector32.Section i6 = BitVector32.CreateSection(31, i5);
+            bitVector32[i6] = SiIdelaye2TapsForOnor13579bdf;//assign
+            BitVector32.Section i7 = BitVector32.CreateSection(31, i6);
+            bitVector32[i7] = DqsIdelaye2ForOnor13579bdf;//assign
+            BitVector32.Section i8 = BitVector32.CreateSection(7, i7);
+            bitVector32[i8] = OsrShiftTapsForOnor13579bdf;//assign
             var bits = BitConverter.GetBytes(bitVector32.Data);
             Array.Reverse(bits);
             return bits;

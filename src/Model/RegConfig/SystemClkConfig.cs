@@ -50,10 +50,10 @@ namespace Ixvotor.Core.Hardware.Model.RegConfig
             bitVector32[i1] = TotalTapsOfClockMain;//assign
             BitVector32.Section i2 = BitVector32.CreateSection(255, i1);
             bitVector32[i2] = TotalTapsOfClockFree;//assign
-            BitVector32.Section i24 = BitVector32.CreateSection(255, i2);
-            bitVector32[i24] = TotalTapsOfClockOnor;//assign
-            BitVector32.Section i3 = BitVector32.CreateSection(255, i24);
-            bitVector32[i3] = SckP8Vector;//assign
+            BitVector32.Section i3 = BitVector32.CreateSection(255, i2);
+            bitVector32[i3] = TotalTapsOfClockOnor;//assign
+            BitVector32.Section i4 = BitVector32.CreateSection(255, i3);
+            bitVector32[i4] = SckP8Vector;//assign
             var bits = BitConverter.GetBytes(bitVector32.Data);
             Array.Reverse(bits);
             return bits;
