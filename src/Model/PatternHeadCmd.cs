@@ -60,31 +60,21 @@ namespace Ixvotor.Core.Hardware.Model
         private byte[] GetVectorDataBytes(int high, ushort mid, int low)
         {
             byte[] data = new byte[8];
-            int shift = 20;
-            data[0] = (byte) (high >> shift);
-            shift = 12;
-            data[1] = (byte) (high >> shift);
-            shift = 4;
-            data[2] = (byte) (high >> shift);
-            int tmp = 28;
+            data[0] = (byte) (high >> 20);
+            data[1] = (byte) (high >> 12);
+            data[2] = (byte) (high >> 4);
 
-            shift = 24;
             // Keeps only the low nibble of high as the top nibble of byte 3; the high nibble of
             // mid fills the low nibble.
-            data[3] = (byte) ((high << tmp) >> shift);
-            shift = 4;
-            data[3] = (byte) (data[3] | (mid >> shift));
-            shift = 24;
-            tmp = 4;
-            data[4] = (byte) (mid << tmp);
+            data[3] = (byte) ((high << 28) >> 24);
+            data[3] = (byte) (data[3] | (mid >> 4));
+            data[4] = (byte) (mid << 4);
             // The low nibble of mid fills the top of byte 4; low's bits 27-24 fill its bottom,
             // assuming low fits in 28 bits.
-            data[4] = (byte) (data[4] | (low >> shift));
-            shift = 16;
+            data[4] = (byte) (data[4] | (low >> 24));
             // Unsigned shift so a negative low does not sign-fill the byte.
-            data[5] = (byte) ((uint) low >> shift);
-            shift = 8;
-            data[6] = (byte) ((uint) low >> shift);
+            data[5] = (byte) ((uint) low >> 16);
+            data[6] = (byte) ((uint) low >> 8);
 
             data[7] = (byte) low;
             return data;

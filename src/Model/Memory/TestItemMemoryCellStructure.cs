@@ -91,7 +91,7 @@ namespace Ixvotor.Core.Hardware.Model.Memory
             readBit = 28;
             writeBit = 4;
             // Byte 3 joins the lowest nibble of high with the top nibble of mid.
-            bytes[3] = (byte)((byte)((high % 16) << writeBit));
+            bytes[3] = (byte)((high % 16) << writeBit);
             // Only mid's top four bits are kept, so its sign bit does not spread into the byte.
             bytes[3] = (byte)(bytes[3] | ((mid >> readBit) & 0xF));
             readBit = 20;
@@ -102,7 +102,7 @@ namespace Ixvotor.Core.Hardware.Model.Memory
             bytes[6] = (byte)((mid >> readBit) % 256);
             readBit = 24;
             writeBit = 4;
-            bytes[7] = (byte)((byte)((mid % 16) << writeBit));
+            bytes[7] = (byte)((mid % 16) << writeBit);
             // Byte 7 joins the lowest nibble of mid with bits 24-27 of low.
             bytes[7] = (byte)(bytes[7] | (low >> readBit) % 16);
             readBit = 16;
