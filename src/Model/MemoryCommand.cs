@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Ixvotor.Core.Model.Pattern;
+using Ixvotor.Core.Hardware.Rr;
 
 namespace Ixvotor.Core.Hardware.Model
 {
@@ -28,7 +29,7 @@ namespace Ixvotor.Core.Hardware.Model
         /// <param name="writeLen">默认为0;实际上指的是下发Flash里的Vector长度;</param>
         /// <param name="readLen">默认为88;实际上指的是实际向下位机发送的Flash长度(必须保证readLen>=writeLen);</param>
         /// <returns>字节数组</returns>
-        public byte[] GetMemBytes(ushort writeLen = 0, ushort readLen = 88)
+        public byte[] GetMemBytes(ushort writeLen = 0, ushort readLen = (ushort)MemReadByteLen.ONOR_K7)
         {
             // The frame is command (4 bytes), big-endian address (4), big-endian length,
             // write-enable mask (4), then the payload on writes only.
@@ -38,8 +39,6 @@ namespace Ixvotor.Core.Hardware.Model
             // Both GetDataLenBytes results are 2 bytes, so the length field is 2 bytes, not the 4
             // allocated here.
             var dataLenBytes = new byte[4];
-            var writeEnBytes = WriteEnable;
-            var memDataBytes = MemDataBytes;
 
             // On writes a nonzero writeLen overrides the length taken from the payload; reads
             // always send readLen.
@@ -59,13 +58,13 @@ namespace Ixvotor.Core.Hardware.Model
             else
             {
                 // readLen is what the board is asked to return; the read frame carries no payload.
-                dataLenBytes = GetDataLenBytes((ushort) readLen);
+                dataLenBytes = GetDataLenBytes(readLen);
             }
 
             bytes.AddRange(memCmdBytes);
             bytes.AddRange(memAddrBytes);
             bytes.AddRange(dataLenBytes);
-            bytes.AddRange(writeEnBytes);
+            bytes.AddRange(WriteEnable);
             if (IsWrite && memDataBytes != null)
             {
                 bytes.AddRange(memDataBytes);

@@ -57,7 +57,7 @@ namespace Ixvotor.Core.Hardware.Model
 
                 // Register commands use fixed memory-type byte 160 in both directions, unlike
                 // MemoryCommand.
-                cmdBytes[2] =160; //MemoryType  v2:regtype v3:ram
+                cmdBytes[2] = (byte)MemoryType.RAM; //MemoryType  v2:regtype v3:ram
                 cmdBytes[3] = 0x01; //write
             }
             else
@@ -84,7 +84,7 @@ namespace Ixvotor.Core.Hardware.Model
                         throw new Globalization.NotSupportEnumException<K7Type>(Globalization.Module.Hardware, K7Types);
 
                 }
-                cmdBytes[2] = 160;
+                cmdBytes[2] = (byte)MemoryType.RAM;
                 cmdBytes[3] = 0x00; //read
             }
             return cmdBytes;
