@@ -29,9 +29,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
             logger.Debug("参数chx:{0}",chx);
             if (chx >= 1 && chx <= 256)
             {
-                var pa1_2 = (Byte)(chx >> 8);
-                var pa2_2 = (Byte)(chx & 0xFF);
-                _chx = new byte[] {pa1_2, pa2_2};
+                _chx = new byte[] {(Byte)(chx >> 8), (Byte)(chx & 0xFF)};
             }
             else
                 throw new ArgumentException(@"chx should between 1 to 256");

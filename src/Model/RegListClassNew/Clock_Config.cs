@@ -51,8 +51,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
 
             // The reversal assumes BitConverter is little-endian, which holds on .NET Framework on
             // x86 and x64.
-            var temp1 = BitConverter.GetBytes(hz).Reverse();
-            CmdParam = temp1.Skip(1).ToArray();
+            CmdParam = BitConverter.GetBytes(hz).Reverse().Skip(1).ToArray();
 
             List<byte> cmdList = new List<byte>();
             cmdList.AddRange(CmdHead);

@@ -156,7 +156,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
             var cmd = new List<byte>();
             cmd.AddRange(CmdHead);
 
-            cmd.AddRange(BitConverter.GetBytes((int)_preiod).Reverse());
+            cmd.AddRange(BitConverter.GetBytes(_preiod).Reverse());
             // BitConverter encodes a bool as a single byte, 1 for true and 0 for false.
             cmd.Add(BitConverter.GetBytes(_CombinedFormatInfoDic.IsRH)[0]);
             cmd.Add((byte)_CombinedFormatInfoDic.EdgeChannelMode);

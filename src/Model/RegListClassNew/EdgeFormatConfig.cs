@@ -149,7 +149,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
             var cmd = new List<byte>();
             cmd.AddRange(CmdHead);
 
-            cmd.AddRange(BitConverter.GetBytes((int)_preiod).Reverse());
+            cmd.AddRange(BitConverter.GetBytes(_preiod).Reverse());
             cmd.AddRange(BitConverter.GetBytes(ChannelCount).Reverse());
             foreach (var item in _edgeFormatInfoDic.ToList().OrderBy(x => x.Key))
             {

@@ -30,16 +30,15 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
                 throw new ArgumentOutOfRangeException();
             }
 
-            int v = 0;
-            v = index < 2 ? index : (2 << (index - 2));
+            int bit = index < 2 ? index : (2 << (index - 2));
 
             if (flag)
             {
-                data = (byte)(data |= (byte)v);
+                data |= (byte)bit;
             }
             else
             {
-                data &= (byte)~v;
+                data &= (byte)~bit;
             }
             return data;
         }

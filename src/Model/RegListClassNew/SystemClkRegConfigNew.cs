@@ -27,27 +27,27 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
                     {
                         // K7_4VCC sets all four mask bits (0x0F); each other type sets one bit. An
                         // unknown type keeps the previous mask.
-                        this._k7_mask = (byte)(0x08 | 0x4 | 0x2 | 0x1);
+                        this._k7_mask = 0x08 | 0x4 | 0x2 | 0x1;
                         break;
                     }
                 case K7Type.K7_VCC:
                     {
-                        this._k7_mask = (byte)(0x1);
+                        this._k7_mask = 0x1;
                         break;
                     }
                 case K7Type.K7_IO:
                     {
-                        this._k7_mask = (byte)(0x2);
+                        this._k7_mask = 0x2;
                         break;
                     }
                 case K7Type.K7_0:
                     {
-                        this._k7_mask = (byte)(0x4);
+                        this._k7_mask = 0x4;
                         break;
                     }
                 case K7Type.K7_Z:
                     {
-                        this._k7_mask = (byte)(0x8);
+                        this._k7_mask = 0x8;
                         break;
                     }
                 default: break;
