@@ -37,10 +37,10 @@ namespace Ixvotor.Core.Hardware.Command.ReadMemory
             for (ushort i = startAddr; i <= endAddr; i += RECVDEEP)
             {
                 // Clamps the last chunk so it never reads past endAddr.
-                ushort tmpEnd = (ushort)System.Math.Min(i + RECVDEEP - 1, endAddr);
+                ushort chunkEnd = (ushort)System.Math.Min(i + RECVDEEP - 1, endAddr);
                 // Each chunk is range-checked again by GetLogCmd. A start of 0 or an end above
                 // 8192 throws on the first frame that hits it.
-                byte[] cmd = GetLogCmd((byte)readMemoryRegion, (byte)memoryType, i, tmpEnd);
+                byte[] cmd = GetLogCmd((byte)readMemoryRegion, (byte)memoryType, i, chunkEnd);
                 cmds.Add(cmd);
             }
             return cmds;

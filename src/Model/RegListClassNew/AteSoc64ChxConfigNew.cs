@@ -96,9 +96,9 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
         public AteSoc64ChxConfigNew SetChangetapforWfm(UInt16 changetapforwfm0)
         {
             logger.Debug("changetapforwfm0:{0}", changetapforwfm0);
-            if (Byte.TryParse(changetapforwfm0.ToString(), out byte b))
+            if (Byte.TryParse(changetapforwfm0.ToString(), out byte tap))
             {
-                _changetapforwfm0 =  b;
+                _changetapforwfm0 =  tap;
             }
             else
                 throw new ArgumentException(@"argument changetapforwfm06 cant change to byte");
@@ -111,9 +111,9 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
         public AteSoc64ChxConfigNew SetReturntapforWfm(UInt16 returntapforwfm0)
         {
             logger.Debug("returntapforwfm0:{0}", returntapforwfm0);
-            if (Byte.TryParse(returntapforwfm0.ToString(), out byte b))
+            if (Byte.TryParse(returntapforwfm0.ToString(), out byte tap))
             {
-                _returntapforwfm0 = b;
+                _returntapforwfm0 = tap;
             }
             else
                 throw new ArgumentException(@"argument returntapforwfm0 cant change to byte");

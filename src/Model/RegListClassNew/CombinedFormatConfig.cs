@@ -22,7 +22,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
         /// </summary>
         private ushort ChannelCount => (ushort)Channels?.Count();
 
-        private CombinedFormatInfo _CombinedFormatInfoDic = new CombinedFormatInfo();
+        private CombinedFormatInfo _combinedFormatInfo = new CombinedFormatInfo();
         /// <summary>
         /// Default period used when SetPeriod is never called; it is written as a 4-byte big-endian
         /// int.
@@ -131,7 +131,7 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
         /// <returns></returns>
         public CombinedFormatConfig SetCombinedFormat(CombinedFormatInfo combinedFormatInfo)
         {
-            _CombinedFormatInfoDic = combinedFormatInfo;
+            _combinedFormatInfo = combinedFormatInfo;
             return this;
         }
 
@@ -158,11 +158,11 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
 
             cmd.AddRange(BitConverter.GetBytes(_preiod).Reverse());
             // BitConverter encodes a bool as a single byte, 1 for true and 0 for false.
-            cmd.Add(BitConverter.GetBytes(_CombinedFormatInfoDic.IsRH)[0]);
-            cmd.Add((byte)_CombinedFormatInfoDic.EdgeChannelMode);
-            cmd.AddRange(BitConverter.GetBytes(_CombinedFormatInfoDic.DriveDataPercentage).Reverse());
-            cmd.AddRange(BitConverter.GetBytes(_CombinedFormatInfoDic.DriveReturnPercentage).Reverse());
-            cmd.Add((byte)_CombinedFormatInfoDic.Point);
+            cmd.Add(BitConverter.GetBytes(_combinedFormatInfo.IsRH)[0]);
+            cmd.Add((byte)_combinedFormatInfo.EdgeChannelMode);
+            cmd.AddRange(BitConverter.GetBytes(_combinedFormatInfo.DriveDataPercentage).Reverse());
+            cmd.AddRange(BitConverter.GetBytes(_combinedFormatInfo.DriveReturnPercentage).Reverse());
+            cmd.Add((byte)_combinedFormatInfo.Point);
 
 
             cmd.AddRange(BitConverter.GetBytes(ChannelCount).Reverse());

@@ -65,22 +65,22 @@ namespace Ixvotor.Core.Hardware.Model.RegListClassNew
         }
 
 
-        byte[] getOneCmd(int allCount, int restLength)
+        byte[] getOneCmd(int startIndex, int length)
         {
             List<byte> cmd = new List<byte>();
             cmd.AddRange(CmdHead);
 
             // Start index and length are sent doubled, as ushort; a doubled value above 65535
             // wraps.
-            cmd.AddRange(BitConverter.GetBytes((ushort)(allCount * 2)).Reverse());//B_PointNum
-            cmd.AddRange(BitConverter.GetBytes((ushort)(restLength * 2)).Reverse());//B_Length
+            cmd.AddRange(BitConverter.GetBytes((ushort)(startIndex * 2)).Reverse());//B_PointNum
+            cmd.AddRange(BitConverter.GetBytes((ushort)(length * 2)).Reverse());//B_Length
 
             //循环指令余下条数：模块个数*页数*页长度
-            for (int i = 0; i < restLength; i++)
+            for (int i = 0; i < length; i++)
             {
                 // Skip walks the list from the start on every item, so building a chunk is
                 // quadratic in the list size.
-                var item = _patternPresettingCmdItems.Skip(allCount + i).Take(1).First();
+                var item = _patternPresettingCmdItems.Skip(startIndex + i).Take(1).First();
                 cmd.AddRange(item.Presetting);
 
                 cmd.AddRange(item.PatternDriver);
