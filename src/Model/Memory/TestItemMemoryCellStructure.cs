@@ -79,36 +79,21 @@ namespace Ixvotor.Core.Hardware.Model.Memory
         public byte[] GetDataBytes(int high, int mid, int low)
         {
             byte[] bytes = new byte[11];
-            int writeBit = 0;
-            int readBit = 0;
-
-            readBit = 20;
-            bytes[0] = (byte)((high >> readBit) % 256);
-            readBit = 12;
-            bytes[1] = (byte)((high >> readBit) % 256);
-            readBit = 4;
-            bytes[2] = (byte)((high >> readBit) % 256);
-            readBit = 28;
-            writeBit = 4;
+            bytes[0] = (byte)((high >> 20) % 256);
+            bytes[1] = (byte)((high >> 12) % 256);
+            bytes[2] = (byte)((high >> 4) % 256);
             // Byte 3 joins the lowest nibble of high with the top nibble of mid.
-            bytes[3] = (byte)((high % 16) << writeBit);
+            bytes[3] = (byte)((high % 16) << 4);
             // Only mid's top four bits are kept, so its sign bit does not spread into the byte.
-            bytes[3] = (byte)(bytes[3] | ((mid >> readBit) & 0xF));
-            readBit = 20;
-            bytes[4] = (byte)((mid >> readBit) % 256);
-            readBit = 12;
-            bytes[5] = (byte)((mid >> readBit) % 256);
-            readBit = 4;
-            bytes[6] = (byte)((mid >> readBit) % 256);
-            readBit = 24;
-            writeBit = 4;
-            bytes[7] = (byte)((mid % 16) << writeBit);
+            bytes[3] = (byte)(bytes[3] | ((mid >> 28) & 0xF));
+            bytes[4] = (byte)((mid >> 20) % 256);
+            bytes[5] = (byte)((mid >> 12) % 256);
+            bytes[6] = (byte)((mid >> 4) % 256);
+            bytes[7] = (byte)((mid % 16) << 4);
             // Byte 7 joins the lowest nibble of mid with bits 24-27 of low.
-            bytes[7] = (byte)(bytes[7] | (low >> readBit) % 16);
-            readBit = 16;
-            bytes[8] = (byte)((low >> readBit) % 256);
-            readBit = 8;
-            bytes[9] = (byte)((low >> readBit) % 256);
+            bytes[7] = (byte)(bytes[7] | (low >> 24) % 16);
+            bytes[8] = (byte)((low >> 16) % 256);
+            bytes[9] = (byte)((low >> 8) % 256);
             bytes[10] = (byte)(low % 256);
             return bytes;
         }
