@@ -26,12 +26,12 @@ namespace Ixvotor.Core.Model.FPGA
         Driver_Return,
 
         /// <summary>
-        /// ActimingHardwareV3：替换换值沿(代码里的变量名是 driveReturn)
+        /// ActimingHardwareV3：替换换值沿
         /// </summary>
         DriveOnOff,
 
         /// <summary>
-        /// ActimingHardwareV3：替换回值沿(代码里的变量名是 driveData)
+        /// ActimingHardwareV3：替换回值沿
         /// </summary>
         DriveData
     }

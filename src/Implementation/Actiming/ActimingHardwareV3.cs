@@ -44,12 +44,12 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
         public byte[] ResultFreeClk(FPGACLKInfo fPGACLKInfo, K7Type k7Type)
         {
 
-            double driveData = fPGACLKInfo.DriverReturn.EnumToDouble();
-            double driveReturn = fPGACLKInfo.DriverData.EnumToDouble();
+            double driveReturn = fPGACLKInfo.DriverReturn.EnumToDouble();
+            double driveData = fPGACLKInfo.DriverData.EnumToDouble();
 
-            if (driveData <= driveReturn)
+            if (driveReturn <= driveData)
             {
-                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({driveData}) !<= Driver_Data({driveReturn})");
+                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({driveReturn}) !<= Driver_Data({driveData})");
             }
             RegCommand regCommand = new RegCommand();
             FreeRunClkConfig freeRunClkConfig = new FreeRunClkConfig();
@@ -59,14 +59,14 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             //时钟变0刷新寄存器时候，钳位达到要求实际接近5%的要求我们反转时钟依然让谐振腔占空比达到40%。
             if (fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
-                driveReturn = driveData;
-                driveData = 1;//1代表最小值实际为0但是不为0
+                driveData = driveReturn;
+                driveReturn = 1;//1代表最小值实际为0但是不为0
             }
             #endregion
             // Taps are coefficient × edge, rounded. For example, a coefficient of 40 and an edge
             // of 3 give 120. Both must fit in 8 bits (0..255), or this throws.
-            ushort changeTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveReturn);
-            ushort returnTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveData);
+            ushort changeTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveData);
+            ushort returnTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveReturn);
             if (changeTaps <= 255 && returnTaps <= 255)
             {
                 var regListType = RegListType.FreeRunClkConfig;
@@ -90,19 +90,19 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
         public byte[] ResultFreeClk(FPGACLKInfo fPGACLKInfo, K7Type k7Type, double driverValue, ParameterType parameterType)
         {
 
-            double driveData = fPGACLKInfo.DriverReturn.EnumToDouble();
-            double driveReturn = fPGACLKInfo.DriverData.EnumToDouble();
+            double driveReturn = fPGACLKInfo.DriverReturn.EnumToDouble();
+            double driveData = fPGACLKInfo.DriverData.EnumToDouble();
             if (parameterType.Equals(ParameterType.DriveOnOff))
-            {
-                driveReturn = driverValue;
-            }
-            else if (parameterType.Equals(ParameterType.DriveData))
             {
                 driveData = driverValue;
             }
-            if (driveData <= driveReturn)
+            else if (parameterType.Equals(ParameterType.DriveData))
             {
-                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({driveData}) !<= Driver_Data({driveReturn})");
+                driveReturn = driverValue;
+            }
+            if (driveReturn <= driveData)
+            {
+                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({driveReturn}) !<= Driver_Data({driveData})");
             }
             RegCommand regCommand = new RegCommand();
             FreeRunClkConfig freeRunClkConfig = new FreeRunClkConfig();
@@ -112,12 +112,12 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             //时钟变0刷新寄存器时候，钳位达到要求实际接近5%的要求我们反转时钟依然让谐振腔占空比达到40%。
             if (parameterType.Equals(ParameterType.DriveOnOff) ? driverValue == 0 : fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
-                driveReturn = driveData;
-                driveData = 1;//1代表最小值实际为0但是不为0
+                driveData = driveReturn;
+                driveReturn = 1;//1代表最小值实际为0但是不为0
             }
             #endregion
-            ushort changeTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveReturn);
-            ushort returnTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveData);
+            ushort changeTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveData);
+            ushort returnTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driveReturn);
             if (changeTaps <= 255 && returnTaps <= 255)
             {
                 var regListType = RegListType.FreeRunClkConfig;
@@ -996,8 +996,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
         }
         /// <summary>
         /// Three-clock form. It validates and encodes two edge pairs, taps3 (this clock) in taps 0
-        /// and taps2 (passed in) in taps 1. Unlike the other overloads, data and return are not
-        /// swapped on read here.
+        /// and taps2 (passed in) in taps 1.
         /// </summary>
         public byte[] ResultFreeClk(FPGACLKInfo fPGACLKInfo, K7Type k7Type, double coefficientTaps2, NumberType numDataTaps2, NumberType numReturnTaps2)
         {
