@@ -177,8 +177,6 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 logger.Debug($"channel {fPGACHXInfo.ChannelInfo.No} drive on {driveOn},fpag {(fpgaInfo == null || fpgaInfo.DriveOn == null ? "NULL" : $"{fpgaInfo.DriveOn}")}");
             }
 
-            // This channel index within the FPGA is computed but not used.
-            int index = fPGACHXInfo.ChannelInfo.No % 64;
             if (logger.IsDebugEnabled)
             {
                 logger.Debug($"fPGACHXInfo {fPGACHXInfo.ChannelInfo.No} drive on {driveOn} driverData {driveOffValue} driverReturn {driveReturnValue} Coefficient {fPGACHXInfo.Coefficient}");
@@ -517,11 +515,11 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
 
                         // The argument order is (i+1, i) because ResultCpx* requires high = low +
                         // 1 in channel number.
-                        byte[] resultChx = ResultCpxSingle(channelCpxInfos[i + 1], channelCpxInfos[i]);
+                        byte[] resultCpx = ResultCpxSingle(channelCpxInfos[i + 1], channelCpxInfos[i]);
                         // The bucket is chosen from the CHX channel at index i, so it assumes both
                         // lists list the same channels in the same order.
                         UnionWithK7List(channelChxInfos, i, linkedLists, result);
-                        UnionWithK7List(channelChxInfos, i, linkedLists, resultChx);
+                        UnionWithK7List(channelChxInfos, i, linkedLists, resultCpx);
                         channelCpxInfos[i].IsSend = false;
                         channelCpxInfos[i + 1].IsSend = false;
                     }
@@ -921,12 +919,12 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                     // bound rather than an error.
                     double lower = 1000.0 / int.Parse(item[0]);
                     double upper = 1000.0 / int.Parse(item[1]);
-                    ushort totalTapsOfClockMainTemp = ushort.Parse(item[2]);
+                    ushort cpldHfixParaTemp = ushort.Parse(item[2]);
                     ushort cpldSckIdelaye2Temp = ushort.Parse(item[3]);
                     ushort cpidSckPhaseSelectSeed1 = ushort.Parse(item[4]);
                     if (period > upper && (period <= lower || Math.Abs(period - lower) < GLOBAL_TIMING_EPSILON))//频率区间是[,)
                     {
-                        miscClkConfig.CpldHfixPara = totalTapsOfClockMainTemp;
+                        miscClkConfig.CpldHfixPara = cpldHfixParaTemp;
                         miscClkConfig.CpidSckPhaseSelectSeed1 = cpidSckPhaseSelectSeed1;
                         miscClkConfig.CpldSckIdelaye2Tap = cpldSckIdelaye2Temp;
                     }
@@ -936,12 +934,12 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                     string[] item = miscConfig.Trim('[', ']').Split(',');
                     double lower = 1000.0 / int.Parse(item[0]);
                     double upper = 1000.0 / int.Parse(item[1]);
-                    ushort totalTapsOfClockMainTemp = ushort.Parse(item[2]);
+                    ushort cpldHfixParaTemp = ushort.Parse(item[2]);
                     ushort cpldSckIdelaye2Temp = ushort.Parse(item[3]);
                     ushort cpidSckPhaseSelectSeed1 = ushort.Parse(item[4]);
                     if ((period >= upper || Math.Abs(period - upper) < GLOBAL_TIMING_EPSILON) && (period <= lower || Math.Abs(period - lower) < GLOBAL_TIMING_EPSILON))//频率区间是[]
                     {
-                        miscClkConfig.CpldHfixPara = totalTapsOfClockMainTemp;
+                        miscClkConfig.CpldHfixPara = cpldHfixParaTemp;
                         miscClkConfig.CpidSckPhaseSelectSeed1 = cpidSckPhaseSelectSeed1;
                         miscClkConfig.CpldSckIdelaye2Tap = cpldSckIdelaye2Temp;
                     }
@@ -951,12 +949,12 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                     string[] item = miscConfig.Trim('(', ']').Split(',');
                     double lower = 1000.0 / int.Parse(item[0]);
                     double upper = 1000.0 / int.Parse(item[1]);
-                    ushort totalTapsOfClockMainTemp = ushort.Parse(item[2]);
+                    ushort cpldHfixParaTemp = ushort.Parse(item[2]);
                     ushort cpldSckIdelaye2Temp = ushort.Parse(item[3]);
                     ushort cpidSckPhaseSelectSeed1 = ushort.Parse(item[4]);
                     if ((period >= upper || Math.Abs(period - upper) < GLOBAL_TIMING_EPSILON) && period < lower)//频率区间是(,]
                     {
-                        miscClkConfig.CpldHfixPara = totalTapsOfClockMainTemp;
+                        miscClkConfig.CpldHfixPara = cpldHfixParaTemp;
                         miscClkConfig.CpidSckPhaseSelectSeed1 = cpidSckPhaseSelectSeed1;
                         miscClkConfig.CpldSckIdelaye2Tap = cpldSckIdelaye2Temp;
                     }
@@ -966,12 +964,12 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                     string[] item = miscConfig.Trim('(', ')').Split(',');
                     double lower = 1000.0 / int.Parse(item[0]);
                     double upper = 1000.0 / int.Parse(item[1]);
-                    ushort totalTapsOfClockMainTemp = ushort.Parse(item[2]);
+                    ushort cpldHfixParaTemp = ushort.Parse(item[2]);
                     ushort cpldSckIdelaye2Temp = ushort.Parse(item[3]);
                     ushort cpidSckPhaseSelectSeed1 = ushort.Parse(item[4]);
                     if (period > upper && period < lower)//频率区间是()
                     {
-                        miscClkConfig.CpldHfixPara = totalTapsOfClockMainTemp;
+                        miscClkConfig.CpldHfixPara = cpldHfixParaTemp;
                         miscClkConfig.CpidSckPhaseSelectSeed1 = cpidSckPhaseSelectSeed1;
                         miscClkConfig.CpldSckIdelaye2Tap = cpldSckIdelaye2Temp;
                     }
