@@ -68,8 +68,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             // rejected too.
             if (Driver_Return <= Driver_Data)
             {
-                var ex = new ArgumentException($"Taps:{fPGACLKInfo.TapsType.ToString()} Driver_Return({Driver_Return}) !<= Driver_Data({Driver_Data})");
-                throw ex;
+                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({Driver_Return}) !<= Driver_Data({Driver_Data})");
             }
 
             RegCommand regCommand = new RegCommand();
@@ -79,7 +78,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             // When the drive edge is 0, the return edge becomes the change point and the return
             // moves to the full cycle (1). For example, with Coefficient 200 and return 0.5, data
             // is 100 and returns is 200.
-            if (fPGACLKInfo.DriverData.Equals((NumberType)0))
+            if (fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
                 Driver_Data = Driver_Return;
                 Driver_Return = 1;
@@ -125,15 +124,14 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
 
             if (Driver_Return <= Driver_Data)
             {
-                var ex = new ArgumentException($"Taps:{fPGACLKInfo.TapsType.ToString()} Driver_Return({Driver_Return}) !<= Driver_Data({Driver_Data})");
-                throw ex;
+                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({Driver_Return}) !<= Driver_Data({Driver_Data})");
             }
 
             RegCommand regCommand = new RegCommand();
             FreeRunClkConfig freeRunClkConfig = new FreeRunClkConfig();
             regCommand.K7Types = k7Type;
             // An overridden data edge decides the zero-edge rule in place of the stored one.
-            if (parameterType.Equals(ParameterType.DriverData) ? driverValue == 0 : fPGACLKInfo.DriverData.Equals((NumberType)0))
+            if (parameterType.Equals(ParameterType.DriverData) ? driverValue == 0 : fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
                 Driver_Data = Driver_Return;
                 Driver_Return = 1d;
@@ -681,13 +679,13 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             FreeRunClkConfig freeRunClkConfig = new FreeRunClkConfig();
             regCommand.K7Types = k7Type;
 
-            if (fPGACLKInfo.DriverData.Equals((NumberType)0))
+            if (fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
                 driverData = driverReturn;
                 driverReturn = 1;
             }
             // The same zero-edge rule as above is applied to the second clock's taps.
-            if (numDataTaps2.Equals((NumberType)0))
+            if (numDataTaps2.Equals(NumberType.Zero))
             {
                 driverDataTaps2 = driverReturnTaps2;
                 driverReturnTaps2 = 1;
@@ -695,9 +693,9 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             var data = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverData);
             var returns = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverReturn);
 
-            var data2 = (ushort)Math.Round((double)(coefficientTaps2 * driverDataTaps2));
+            var data2 = (ushort)Math.Round(coefficientTaps2 * driverDataTaps2);
 
-            var returns2 = (ushort)Math.Round((double)(coefficientTaps2 * driverReturnTaps2));
+            var returns2 = (ushort)Math.Round(coefficientTaps2 * driverReturnTaps2);
 
 
             // Both clocks' data and return taps are checked against 8 bits; this clock fills taps

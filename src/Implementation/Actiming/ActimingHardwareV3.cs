@@ -379,7 +379,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             cmdList.Add(AcTimingConfigCmd(period, sysNum, subsysNum, Frecency_Doubling));
             if (addsys)
             {
-                cmdList.Add(GetSystemClkConfigCmd((ushort)0, k7Type).ToList());
+                cmdList.Add(GetSystemClkConfigCmd(0, k7Type).ToList());
                 cmdList.Add(GetSlvSyncPhaseCfgCmd((ushort)(sysNum / 2), k7Type).ToList());
             }
             cmdList.Add(GetSystemClkConfigCmd(sysNum, subsysNum, k7Type).ToList());
@@ -718,7 +718,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             scc.TotalTapsOfClockFree = subsysNum;
             scc.SckP8Vector = (ushort)(1 << 1 | 1 << 3 | 1 << 5 | 1 << 7);
 
-            regBaseConfig.SeReg((ushort)(int)RegListTypeV130Converter.RegListTypeToRegListTypeV130(RegListType.MainClkConfig));
+            regBaseConfig.SeReg((ushort)RegListTypeV130Converter.RegListTypeToRegListTypeV130(RegListType.MainClkConfig));
             regBaseConfig.Setk7_mask(k7Type);
             regBaseConfig.SetJointParaWithBytes(scc.GetBytes());
             return regBaseConfig.GetCmd();
@@ -733,7 +733,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             slvSyncPhaseCfgBase.SyncPhaseU2 = 0;
             slvSyncPhaseCfgBase.SyncPhaseU3 = 0;
             slvSyncPhaseCfgBase.SyncPhaseU4 = 0;
-            regBaseConfig.SeReg((ushort)(int)RegListTypeV130Converter.RegListTypeToRegListTypeV130(RegListType.SysClkSlvSyncPhaseCfg));
+            regBaseConfig.SeReg((ushort)RegListTypeV130Converter.RegListTypeToRegListTypeV130(RegListType.SysClkSlvSyncPhaseCfg));
             regBaseConfig.Setk7_mask(StartK7Type);
             regBaseConfig.SetJointParaWithBytes(slvSyncPhaseCfgBase.GetBytes());
             return regBaseConfig.GetCmd();
@@ -754,7 +754,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             slvSyncPhaseCfgBase.SyncPhaseU2 = (ushort)sysPhaseU2;
             slvSyncPhaseCfgBase.SyncPhaseU3 = (ushort)sysPhaseU3_U4;
             slvSyncPhaseCfgBase.SyncPhaseU4 = (ushort)sysPhaseU3_U4;
-            regBaseConfig.SeReg((ushort)(int)RegListTypeV130Converter.RegListTypeToRegListTypeV130(RegListType.SysClkSlvSyncPhaseCfg));
+            regBaseConfig.SeReg((ushort)RegListTypeV130Converter.RegListTypeToRegListTypeV130(RegListType.SysClkSlvSyncPhaseCfg));
             regBaseConfig.Setk7_mask(StartK7Type);
             regBaseConfig.SetJointParaWithBytes(slvSyncPhaseCfgBase.GetBytes());
             return regBaseConfig.GetCmd();
@@ -840,7 +840,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
 
             }
 
-            regBaseConfig.SeReg((ushort)(int)RegListTypeV130Converter.RegListTypeToRegListTypeV130(RegListType.SysClkSlvSyncPhaseCfg));
+            regBaseConfig.SeReg((ushort)RegListTypeV130Converter.RegListTypeToRegListTypeV130(RegListType.SysClkSlvSyncPhaseCfg));
             regBaseConfig.Setk7_mask(StartK7Type);
             regBaseConfig.SetJointParaWithBytes(slvSyncPhaseCfgBase.GetBytes());
             return regBaseConfig.GetCmd();
