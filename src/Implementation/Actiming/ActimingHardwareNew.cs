@@ -98,8 +98,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 regCommand.RegListTypes = registerList;
                 regCommand.RegDataBytes = freeRunClkConfig.GetBytes();
 
-                // 32 is passed through to the pattern hardware unchanged.
-                return _patternHardware.GetCfgBytes(regCommand, 32);
+                return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
             }
 
             throw new Exception($"位宽溢出 , coefficient={fPGACLKInfo.Coefficient} driverData={fPGACLKInfo.DriverData} driverReturn={fPGACLKInfo.DriverReturn}!");
@@ -148,7 +147,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 regCommand.RegListTypes = registerList;
                 regCommand.RegDataBytes = freeRunClkConfig.GetBytes();
 
-                return _patternHardware.GetCfgBytes(regCommand, 32);
+                return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
             }
 
             throw new Exception($"位宽溢出 , coefficient={fPGACLKInfo.Coefficient} driverData={fPGACLKInfo.DriverData} driverReturn={fPGACLKInfo.DriverReturn}!");
@@ -711,7 +710,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 regCommand.RegListTypes = registerList;
                 regCommand.RegDataBytes = freeRunClkConfig.GetBytes();
 
-                return _patternHardware.GetCfgBytes(regCommand, 32);
+                return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
             }
 
             throw new Exception($"位宽溢出 , coefficient={fPGACLKInfo.Coefficient} driverData={fPGACLKInfo.DriverData} driverReturn={fPGACLKInfo.DriverReturn}!");

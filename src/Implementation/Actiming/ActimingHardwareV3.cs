@@ -74,7 +74,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 freeRunClkConfig.ClkFreeReturnTaps0 = returnTaps;
                 regCommand.RegListTypes = regListType;
                 regCommand.RegDataBytes = freeRunClkConfig.GetBytes();
-                return _patternHardware.GetCfgBytes(regCommand, 32);
+                return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
             }
             else
             {
@@ -125,7 +125,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 freeRunClkConfig.ClkFreeReturnTaps0 = returnTaps;
                 regCommand.RegListTypes = regListType;
                 regCommand.RegDataBytes = freeRunClkConfig.GetBytes();
-                return _patternHardware.GetCfgBytes(regCommand, 32);
+                return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
             }
             else
             {
@@ -862,7 +862,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             regCommand.K7Types = k7Type;
             regCommand.RegListTypes = RegListType.SampleConfig;
             regCommand.RegDataBytes = sampleConfig.GetBytes();
-            return _patternHardware.GetCfgBytes(regCommand, 32);
+            return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
         }
         /// <summary>
         /// 该函数以字节数组形式，基于V4.1系列接口配置的杂项时钟配置
@@ -894,7 +894,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             regCommand.K7Types = k7Type;
             regCommand.RegListTypes = RegListType.MiscClkConfig;
             regCommand.RegDataBytes = miscClkConfig.GetBytes();
-            return _patternHardware.GetCfgBytes(regCommand, 32);
+            return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
         }
         /// <summary>
         /// 该函数以字节数组形式，基于V4.1系列接口配置的杂项时钟配置
@@ -990,7 +990,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             regCommand.K7Types = k7Type;
             regCommand.RegListTypes = RegListType.MiscClkConfig;
             regCommand.RegDataBytes = miscClkConfig.GetBytes();
-            return _patternHardware.GetCfgBytes(regCommand, 32);
+            return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
         }
         /// <summary>
         /// Three-clock form. It validates and encodes two edge pairs, taps3 (this clock) in taps 0
@@ -1048,7 +1048,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 freeRunClkConfig.ClkFreeReturnTaps1 = returnTaps2;
                 regCommand.RegListTypes = regListType;
                 regCommand.RegDataBytes = freeRunClkConfig.GetBytes();
-                return _patternHardware.GetCfgBytes(regCommand, 32);
+                return _patternHardware.GetCfgBytes(regCommand, (int)FpgaWriteRegValueLength.BIT32);
             }
             else
             {
