@@ -340,20 +340,16 @@ namespace Ixvotor.Core.Hardware.Implementation
             var retList = new List<List<byte>>();
             // Command order is DDS rate, then optionally a zero clock config and the sync phase,
             // then the real clock config.
-            var cmd1 = this.AcTimingConfigCmd(period, sysNum, Frecency_Doubling);
-            retList.Add(cmd1);
+            retList.Add(this.AcTimingConfigCmd(period, sysNum, Frecency_Doubling));
             if (addsys)
             {
                 // A clock config with sysNum 0 is sent before the sync phase; the real clock
                 // config follows last.
-                var byte3 = GetSystemClkConfigCmd(0, k7Type);
-                retList.Add(byte3.ToList());
+                retList.Add(GetSystemClkConfigCmd(0, k7Type).ToList());
                 // Half of sysNum is passed, and GetSlvSyncPhaseCfgCmd then doubles it again.
-                var byte4 = GetSlvSyncPhaseCfgCmd((ushort)(sysNum / 2), k7Type);
-                retList.Add(byte4.ToList());
+                retList.Add(GetSlvSyncPhaseCfgCmd((ushort)(sysNum / 2), k7Type).ToList());
             }
-            var byte5 = GetSystemClkConfigCmd(sysNum, k7Type);
-            retList.Add(byte5.ToList());
+            retList.Add(GetSystemClkConfigCmd(sysNum, k7Type).ToList());
             return retList;
         }
 
@@ -366,18 +362,14 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             //Send AC Timing
             var retList = new List<List<byte>>();
-            var cmd1 = this.AcTimingConfigCmd(period, sysNum, subsysNum, Frecency_Doubling);
-            retList.Add(cmd1);
+            retList.Add(this.AcTimingConfigCmd(period, sysNum, subsysNum, Frecency_Doubling));
             if (addsys)
             {
-                var byte3 = GetSystemClkConfigCmd(0, k7Type);
-                retList.Add(byte3.ToList());
-                var byte4 = GetSlvSyncPhaseCfgCmd((ushort)(sysNum / 2), k7Type);
-                retList.Add(byte4.ToList());
+                retList.Add(GetSystemClkConfigCmd(0, k7Type).ToList());
+                retList.Add(GetSlvSyncPhaseCfgCmd((ushort)(sysNum / 2), k7Type).ToList());
             }
             // The subsystem overload puts subsysNum into the free-clock taps without halving it.
-            var byte5 = GetSystemClkConfigCmd(sysNum, subsysNum, k7Type);
-            retList.Add(byte5.ToList());
+            retList.Add(GetSystemClkConfigCmd(sysNum, subsysNum, k7Type).ToList());
             return retList;
         }
 
@@ -425,32 +417,30 @@ namespace Ixvotor.Core.Hardware.Implementation
 
             #region 将 Free CLK 所有配置合并
 
-            var retlist2 = new LinkedList<byte[]>();
+            var clockCmds = new LinkedList<byte[]>();
 
-            var count3 = fPGAClks.Count;
+            var clockCount = fPGAClks.Count;
             // One or two clocks each get their own command; three use the paired-clock overload
             // with clock 1 as the second pair. Zero or more than three add no clock commands.
-            if (count3 > 0 && count3 < 3)
+            if (clockCount > 0 && clockCount < 3)
             {
-                for (int i = 0; i < count3; i++)
+                for (int i = 0; i < clockCount; i++)
                 {
-                    var byteT = this.ResultFreeClk(fPGAClks[i], k7Type);
-                    retlist2.AddLast(byteT);
+                    clockCmds.AddLast(this.ResultFreeClk(fPGAClks[i], k7Type));
                 }
 
             }
-            else if (count3 == 3)
+            else if (clockCount == 3)
             {
                 var preByte = this.ResultFreeClk(fPGAClks[0], k7Type);
-                var Coefficient2 = fPGAClks[1].Coefficient;
-                var bytRet = this.ResultFreeClk(fPGAClks[2], k7Type, Coefficient2, fPGAClks[1].DriverData, fPGAClks[1].DriverReturn);
-                retlist2.AddLast(preByte);
+                var bytRet = this.ResultFreeClk(fPGAClks[2], k7Type, fPGAClks[1].Coefficient, fPGAClks[1].DriverData, fPGAClks[1].DriverReturn);
+                clockCmds.AddLast(preByte);
 
-                retlist2.AddLast(bytRet);
+                clockCmds.AddLast(bytRet);
             }
             #endregion
 
-            var lindK7Cmds = _patternHardware.GetLindK7Cmd(retlist2);
+            var lindK7Cmds = _patternHardware.GetLindK7Cmd(clockCmds);
 
             foreach (var item in lindK7Cmds)
             {
