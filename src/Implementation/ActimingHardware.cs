@@ -182,13 +182,13 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <returns></returns>
         public byte[] ResultFreeClk(FPGACLKInfo fPGACLKInfo, K7Type k7Type)
         {
-            var tap1 = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverReturn);
-            var tap2 = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverData);
+            var driverReturn = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverReturn);
+            var driverData = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverData);
             // The return edge must come strictly after the data edge, so equal values are rejected
             // too.
-            if (tap1 <= tap2)
+            if (driverReturn <= driverData)
             {
-                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({tap1}) !<= Driver_Data({tap2})");
+                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({driverReturn}) !<= Driver_Data({driverData})");
             }
 
             var cmd = new RegCommand();
@@ -198,18 +198,18 @@ namespace Ixvotor.Core.Hardware.Implementation
             // 1.0, e.g. return 3 becomes change 3, return 1.
             if (fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
-                tap2 = tap1;
-                tap1 = 1.0;
+                driverData = driverReturn;
+                driverReturn = 1.0;
             }
             // Each tap value must fit in 8 bits; above 255 the else branch throws instead of
             // truncating.
-            ushort tap2Value = (ushort)Math.Round(fPGACLKInfo.Coefficient * tap2);
-            ushort tap1Value = (ushort)Math.Round(fPGACLKInfo.Coefficient * tap1);
-            if (tap2Value <= 255 && tap1Value <= 255)
+            ushort changeTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverData);
+            ushort returnTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverReturn);
+            if (changeTaps <= 255 && returnTaps <= 255)
             {
                 var regList = RegListType.ClkFreeChangTapsCfg;
-                regConfig.ClkFreeChangeTaps0 = tap2Value;
-                regConfig.ClkFreeReturnTaps0 = tap1Value;
+                regConfig.ClkFreeChangeTaps0 = changeTaps;
+                regConfig.ClkFreeReturnTaps0 = returnTaps;
                 cmd.RegListTypes = regList;
                 cmd.RegDataBytes = regConfig.GetBytes();
                 return _patternHardware.GetCfgBytes(cmd, (int)FpgaWriteRegValueLength.BIT32);
@@ -226,23 +226,23 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <returns></returns>
         public byte[] ResultFreeClk(FPGACLKInfo fPGACLKInfo, K7Type k7Type, double driverValue, ParameterType parameterType)
         {
-            var tap1 = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverReturn);
-            var tap2 = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverData);
+            var driverReturn = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverReturn);
+            var driverData = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverData);
 
             // Int3 replaces the data edge and Int4 the return edge with driverValue before the
             // ordering check, so the check runs on the replaced values.
             if (parameterType.Equals(ParameterType.Int3))
             {
-                tap2 = driverValue;
+                driverData = driverValue;
             }
             else if (parameterType.Equals(ParameterType.Int4))
             {
-                tap1 = driverValue;
+                driverReturn = driverValue;
             }
 
-            if (tap1 <= tap2)
+            if (driverReturn <= driverData)
             {
-                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({tap1}) !<= Driver_Data({tap2})");
+                throw new ArgumentException($"Taps:{fPGACLKInfo.TapsType} Driver_Return({driverReturn}) !<= Driver_Data({driverData})");
             }
 
             var cmd = new RegCommand();
@@ -251,16 +251,16 @@ namespace Ixvotor.Core.Hardware.Implementation
             // An overridden data edge decides the Zero rule in place of the configured one.
             if (parameterType.Equals(ParameterType.Int3) ? driverValue == 0 : fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
-                tap2 = tap1;
-                tap1 = 1.0;
+                driverData = driverReturn;
+                driverReturn = 1.0;
             }
-            ushort tap2Value = (ushort)Math.Round(fPGACLKInfo.Coefficient * tap2);
-            ushort tap1Value = (ushort)Math.Round(fPGACLKInfo.Coefficient * tap1);
-            if (tap2Value <= 255 && tap1Value <= 255)
+            ushort changeTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverData);
+            ushort returnTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverReturn);
+            if (changeTaps <= 255 && returnTaps <= 255)
             {
                 var regList = RegListType.ClkFreeChangTapsCfg;
-                regConfig.ClkFreeChangeTaps0 = tap2Value;
-                regConfig.ClkFreeReturnTaps0 = tap1Value;
+                regConfig.ClkFreeChangeTaps0 = changeTaps;
+                regConfig.ClkFreeReturnTaps0 = returnTaps;
                 cmd.RegListTypes = regList;
                 cmd.RegDataBytes = regConfig.GetBytes();
                 return _patternHardware.GetCfgBytes(cmd, (int)FpgaWriteRegValueLength.BIT32);
@@ -279,8 +279,8 @@ namespace Ixvotor.Core.Hardware.Implementation
         public byte[] ResultFreeClk(FPGACLKInfo fPGACLKInfo, K7Type k7Type, double coefficientTaps2, NumberType numDataTaps2, NumberType numReturnTaps2)
         {
             //创建,创建一个 输入频率寄存器 to FPGA Memory Map
-            var tap2 = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverData);
-            var tap3 = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverReturn);
+            var driverData = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverData);
+            var driverReturn = NumberTypeHelper.EnumToDouble(fPGACLKInfo.DriverReturn);
             var driver_On2 = NumberTypeHelper.EnumToDouble(numDataTaps2);
             var return_On2 = NumberTypeHelper.EnumToDouble(numReturnTaps2);
             // Both clock pairs are checked for return after data before anything is built.
@@ -288,9 +288,9 @@ namespace Ixvotor.Core.Hardware.Implementation
             {
                 throw new ArgumentNullException($"Taps2: Driver_Return({return_On2}) !<= Driver_Data({driver_On2})");
             }
-            if (tap3 <= tap2)
+            if (driverReturn <= driverData)
             {
-                throw new ArgumentNullException($"Taps3: Driver_Return({tap3}) !<= Driver_Data({tap2})");
+                throw new ArgumentNullException($"Taps3: Driver_Return({driverReturn}) !<= Driver_Data({driverData})");
             }
 
             var cmd = new RegCommand();
@@ -298,8 +298,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             cmd.K7Types = k7Type;
             if (fPGACLKInfo.DriverData.Equals(NumberType.Zero))
             {
-                tap2 = tap3;
-                tap3 = 1.0;
+                driverData = driverReturn;
+                driverReturn = 1.0;
             }
 
             if (numDataTaps2.Equals(NumberType.Zero))
@@ -307,19 +307,19 @@ namespace Ixvotor.Core.Hardware.Implementation
                 driver_On2 = return_On2;
                 return_On2 = 1.0;
             }
-            ushort tap2Value = (ushort)Math.Round(fPGACLKInfo.Coefficient * tap2);
-            ushort tap3Value = (ushort)Math.Round(fPGACLKInfo.Coefficient * tap3);
+            ushort changeTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverData);
+            ushort returnTaps = (ushort)Math.Round(fPGACLKInfo.Coefficient * driverReturn);
             // This clock fills taps 0 and the second pair taps 1.
-            var tap4Value = (ushort)Math.Round(coefficientTaps2 * driver_On2);
-            var tap5Value = (ushort)Math.Round(coefficientTaps2 * return_On2);
+            var changeTaps2 = (ushort)Math.Round(coefficientTaps2 * driver_On2);
+            var returnTaps2 = (ushort)Math.Round(coefficientTaps2 * return_On2);
             // Both pairs' tap values are range-checked against 255.
-            if (tap2Value <= 255 && tap3Value <= 255 && tap4Value <= 255 && tap5Value <= 255)
+            if (changeTaps <= 255 && returnTaps <= 255 && changeTaps2 <= 255 && returnTaps2 <= 255)
             {
                 var regList = RegListType.ClkFreeChangTapsCfg;
-                regConfig.ClkFreeChangeTaps0 = tap2Value;
-                regConfig.ClkFreeReturnTaps0 = tap3Value;
-                regConfig.ClkFreeChangeTaps1 = tap4Value;
-                regConfig.ClkFreeReturnTaps1 = tap5Value;
+                regConfig.ClkFreeChangeTaps0 = changeTaps;
+                regConfig.ClkFreeReturnTaps0 = returnTaps;
+                regConfig.ClkFreeChangeTaps1 = changeTaps2;
+                regConfig.ClkFreeReturnTaps1 = returnTaps2;
                 cmd.RegListTypes = regList;
                 cmd.RegDataBytes = regConfig.GetBytes();
                 return _patternHardware.GetCfgBytes(cmd, (int)FpgaWriteRegValueLength.BIT32);
