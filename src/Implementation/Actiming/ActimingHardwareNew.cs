@@ -166,8 +166,8 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                             FPGACHXInfo fPGACHXInfo2,
                             FPGACHXInfo fPGACHXInfo1)
         {
-            var atePPChxCommand = new AteSoc64DrvConfigNew();
-            atePPChxCommand.SetChx((ushort)fPGACHXInfo4.ChannelInfo.No);
+            var ateSoc64DrvConfig = new AteSoc64DrvConfigNew();
+            ateSoc64DrvConfig.SetChx((ushort)fPGACHXInfo4.ChannelInfo.No);
             if (logger.IsDebugEnabled)
             {
                 logger.Debug($" CHX NO{fPGACHXInfo1.ChannelInfo.No}DriverOn{fPGACHXInfo1.DriverOn }DriverOnValue{NumberTypeHelper.EnumToDouble(fPGACHXInfo1.DriverOn)}Coefficient{fPGACHXInfo1.Coefficient}Result:{fPGACHXInfo1.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo1.DriverOn), fPGACHXInfo1.Coefficient)}");
@@ -175,11 +175,11 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                 logger.Debug($" CHX NO{fPGACHXInfo3.ChannelInfo.No}DriverOn{fPGACHXInfo3.DriverOn }DriverOnValue{NumberTypeHelper.EnumToDouble(fPGACHXInfo3.DriverOn)}Coefficient{fPGACHXInfo3.Coefficient}Result:{fPGACHXInfo3.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo3.DriverOn), fPGACHXInfo3.Coefficient)}");
                 logger.Debug($" CHX NO{fPGACHXInfo4.ChannelInfo.No}DriverOn{fPGACHXInfo4.DriverOn }DriverOnValue{NumberTypeHelper.EnumToDouble(fPGACHXInfo4.DriverOn)}Coefficient{fPGACHXInfo4.Coefficient}Result:{fPGACHXInfo4.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo4.DriverOn), fPGACHXInfo4.Coefficient)}");
             }
-            atePPChxCommand.SetOutputdelayForCh0(fPGACHXInfo1.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo1.DriverOn), fPGACHXInfo1.Coefficient));
-            atePPChxCommand.SetOutputdelayForCh1(fPGACHXInfo2.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo2.DriverOn), fPGACHXInfo2.Coefficient));
-            atePPChxCommand.SetOutputdelayForCh2(fPGACHXInfo3.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo3.DriverOn), fPGACHXInfo3.Coefficient));
-            atePPChxCommand.SetOutputdelayForCh3(fPGACHXInfo4.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo4.DriverOn), fPGACHXInfo4.Coefficient));
-            return atePPChxCommand.GetCmd();
+            ateSoc64DrvConfig.SetOutputdelayForCh0(fPGACHXInfo1.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo1.DriverOn), fPGACHXInfo1.Coefficient));
+            ateSoc64DrvConfig.SetOutputdelayForCh1(fPGACHXInfo2.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo2.DriverOn), fPGACHXInfo2.Coefficient));
+            ateSoc64DrvConfig.SetOutputdelayForCh2(fPGACHXInfo3.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo3.DriverOn), fPGACHXInfo3.Coefficient));
+            ateSoc64DrvConfig.SetOutputdelayForCh3(fPGACHXInfo4.GetOutputDelayValueResult(NumberTypeHelper.EnumToDouble(fPGACHXInfo4.DriverOn), fPGACHXInfo4.Coefficient));
+            return ateSoc64DrvConfig.GetCmd();
         }
 
         /// <summary>
@@ -190,28 +190,28 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
         public byte[] ResultChx(FPGACHXInfo fPGACHXInfo)
         {
             #region 计算FpgaOn
-            var ddo = NumberTypeHelper.EnumToDouble(fPGACHXInfo.DriverOn);
+            var driveOn = NumberTypeHelper.EnumToDouble(fPGACHXInfo.DriverOn);
             var driverReturn = NumberTypeHelper.EnumToDouble(fPGACHXInfo.DriverReturn);
             var driverData = NumberTypeHelper.EnumToDouble(fPGACHXInfo.DriverData);
             FpgaInfo fpgaInfo = fPGACHXInfo.ChannelInfo.FpgaInfo;
 
             if (fpgaInfo != null)
             {
-                // The board-level DriveOn offset is added when the channel has FPGA info. ddo is
+                // The board-level DriveOn offset is added when the channel has FPGA info. driveOn is
                 // used only in the debug messages; the wave registers take driverData and
                 // driverReturn.
-                ddo = ddo + fpgaInfo.DriveOn;
+                driveOn = driveOn + fpgaInfo.DriveOn;
             }
             if (logger.IsDebugEnabled)
             {
                 string fpgaDriveOn = fpgaInfo == null || fpgaInfo.DriveOn == null ? "NULL" : $"{fpgaInfo.DriveOn}";
-                logger.Debug($"channel {fPGACHXInfo.ChannelInfo.No} drive on {ddo},fpag {fpgaDriveOn}");
+                logger.Debug($"channel {fPGACHXInfo.ChannelInfo.No} drive on {driveOn},fpag {fpgaDriveOn}");
             }
             #endregion 计算FpgaOn
 
             if (logger.IsDebugEnabled)
             {
-                logger.Debug($"fPGACHXInfo {fPGACHXInfo.ChannelInfo.No} drive on {ddo} driverData {driverData} driverReturn {driverReturn} Coefficient {fPGACHXInfo.Coefficient}");
+                logger.Debug($"fPGACHXInfo {fPGACHXInfo.ChannelInfo.No} drive on {driveOn} driverData {driverData} driverReturn {driverReturn} Coefficient {fPGACHXInfo.Coefficient}");
             }
 
             // wfm_wrap
@@ -460,9 +460,9 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             // clock command is produced.
             if (fPGAClks.Count > 0 && fPGAClks.Count < 3)
             {
-                for (int channelIndex = 0; channelIndex < fPGAClks.Count; channelIndex++)
+                for (int i = 0; i < fPGAClks.Count; i++)
                 {
-                    var freeClkBytes = ResultFreeClk(fPGAClks[channelIndex], startK7Type);
+                    var freeClkBytes = ResultFreeClk(fPGAClks[i], startK7Type);
                     freeRunClkBytesFromChxLists.AddLast(freeClkBytes);
                 }
             }
@@ -511,12 +511,12 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
                                LinkedList<byte[]>[] linkedList,
                                byte[] sendBytes)
         {
-            var ppChxNumberMask = _channelChxInfos[channelIndex].ChannelInfo.No;
+            var channelNo = _channelChxInfos[channelIndex].ChannelInfo.No;
             // Channel numbers are treated as 1-based in blocks of 64 per board, so an exact
             // multiple belongs to the block below it. For example, No 64 gives 0, No 65 gives 1
             // and No 128 gives 1. Only four lists exist, so No 0 gives -1 and anything above 256
             // gives 4, and both throw IndexOutOfRangeException.
-            var quotient = (ppChxNumberMask % DEFAULT_MAX_K7_CHANNEL_COUNT == 0) ? (ppChxNumberMask / DEFAULT_MAX_K7_CHANNEL_COUNT - 1) : (ppChxNumberMask / DEFAULT_MAX_K7_CHANNEL_COUNT);
+            var quotient = (channelNo % DEFAULT_MAX_K7_CHANNEL_COUNT == 0) ? (channelNo / DEFAULT_MAX_K7_CHANNEL_COUNT - 1) : (channelNo / DEFAULT_MAX_K7_CHANNEL_COUNT);
             linkedList[quotient].AddLast(sendBytes);
         }
 
