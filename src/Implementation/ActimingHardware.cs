@@ -53,8 +53,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             // added when one is set.
             var driverOn = fPGACHXInfo.DriverOn.EnumToDouble();
             var driverOff = fPGACHXInfo.Open.EnumToDouble();
-            var fpagInfo = (fPGACHXInfo.ChannelInfo as ChannelInfo).FpgaInfo;
-            var no = (fPGACHXInfo.ChannelInfo as ChannelInfo).No;
+            var fpagInfo = fPGACHXInfo.ChannelInfo.FpgaInfo;
+            var no = fPGACHXInfo.ChannelInfo.No;
             if (fpagInfo != null)
             {
                 driverOn += fpagInfo.DriveOn;
@@ -117,7 +117,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             var vohx = fPGACPXInfo.Open.EnumToDouble();
             var volx = fPGACPXInfo.Close.EnumToDouble();
 
-            var no = (fPGACPXInfo.ChannelInfo as ChannelInfo).No;
+            var no = fPGACPXInfo.ChannelInfo.No;
             #endregion
 
             //计算待配置在某个 K7 RegList 寄存器（对应C 通道）中的数据
@@ -126,7 +126,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             var cmd = new RegCommand();
             var regConfig = new AteSoc64CpxConfig();
             cmd.IsWrite = true;
-            cmd.K7Types = fPGACPXInfo.ResultK7Type((fPGACPXInfo.ChannelInfo as ChannelInfo).No);
+            cmd.K7Types = fPGACPXInfo.ResultK7Type(fPGACPXInfo.ChannelInfo.No);
 
             // CPx registers follow the 64 CHx slots, so channel 1 maps to slot 64 and channel 64
             // to slot 127.
@@ -462,7 +462,7 @@ namespace Ixvotor.Core.Hardware.Implementation
 
         private void UnionWithK7List(List<FPGACHXInfo> _channelChxInfos, int channelIndex, LinkedList<byte[]>[] linkedList, byte[] sendBytes)
         {
-            var no = (_channelChxInfos[channelIndex].ChannelInfo as ChannelInfo).No;
+            var no = _channelChxInfos[channelIndex].ChannelInfo.No;
             // Gives a 0-based group index for 1-based channels: 64 goes to 0 and 65 to 1; only
             // 1..256 fit the four lists.
             var k7Index = no % DEFAULT_MAX_K7_CHANNEL_COUNT == 0 ? no / DEFAULT_MAX_K7_CHANNEL_COUNT - 1 : no / DEFAULT_MAX_K7_CHANNEL_COUNT;
