@@ -452,7 +452,6 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             }
 
             var freeRunClkBytesFromChxLists = new LinkedList<byte[]>();
-            K7Type startK7Type = k7Type;
 
             // With one or two clocks, each gets its own command. With exactly three, the first is
             // sent alone, and the third is sent with the second clock's coefficient and edges as
@@ -462,16 +461,15 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             {
                 for (int i = 0; i < fPGAClks.Count; i++)
                 {
-                    var freeClkBytes = ResultFreeClk(fPGAClks[i], startK7Type);
+                    var freeClkBytes = ResultFreeClk(fPGAClks[i], k7Type);
                     freeRunClkBytesFromChxLists.AddLast(freeClkBytes);
                 }
             }
             else if (fPGAClks.Count == 3)
             {
-                var freeClkBytes = ResultFreeClk(fPGAClks[0], startK7Type);
-                var Coefficient2 = fPGAClks[1].Coefficient;
-                var freeClkBytes3 = ResultFreeClk(fPGAClks[2], startK7Type,
-                    Coefficient2,
+                var freeClkBytes = ResultFreeClk(fPGAClks[0], k7Type);
+                var freeClkBytes3 = ResultFreeClk(fPGAClks[2], k7Type,
+                    fPGAClks[1].Coefficient,
                     fPGAClks[1].DriverData,
                     fPGAClks[1].DriverReturn);
                 freeRunClkBytesFromChxLists.AddLast(freeClkBytes);

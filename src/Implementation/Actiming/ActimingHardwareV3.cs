@@ -571,7 +571,6 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             }
             LinkedList<byte[]> sendFPGAClkList = new LinkedList<byte[]>();//用来放每个时钟的结果
 
-            K7Type k7TypeTemp = k7Type;
             // One or two clocks are each configured on their own. With exactly three, clock 0 is
             // configured alone, and clock 2 is configured together with clock 1's coefficient and
             // edges. Four or more configures none.
@@ -579,15 +578,14 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             {
                 for (int i = 0; i < fPGAClks.Count; i++)
                 {
-                    byte[] result = ResultFreeClk(fPGAClks[i], k7TypeTemp);
+                    byte[] result = ResultFreeClk(fPGAClks[i], k7Type);
                     sendFPGAClkList.AddLast(result);
                 }
             }
             else if (fPGAClks.Count == 3)
             {
-                byte[] result1 = ResultFreeClk(fPGAClks[0], k7TypeTemp);//单个时钟
-                double conefficient_nrz = fPGAClks[1].Coefficient;
-                byte[] result_nrz = ResultFreeClk(fPGAClks[2], k7TypeTemp, conefficient_nrz, fPGAClks[1].DriverData, fPGAClks[1].DriverReturn);//单个时钟
+                byte[] result1 = ResultFreeClk(fPGAClks[0], k7Type);//单个时钟
+                byte[] result_nrz = ResultFreeClk(fPGAClks[2], k7Type, fPGAClks[1].Coefficient, fPGAClks[1].DriverData, fPGAClks[1].DriverReturn);//单个时钟
                 sendFPGAClkList.AddLast(result1);
                 sendFPGAClkList.AddLast(result_nrz);
             }
