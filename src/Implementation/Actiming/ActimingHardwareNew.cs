@@ -348,16 +348,16 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
         public List<List<byte>> GetDDSConfigCmd(double period, ushort sysNum, ushort subsysNum, K7Type k7Type, bool addsys = false, int Frecency_Doubling = FREQUENCY_DOUBLING, double SinglePeriod = 66.66666666666667, bool EnableL2FreqCoef = false)
         {
             var configCmdList = new List<List<byte>>();
-            ushort subsySysNum = subsysNum;
+            ushort ddsSubsysNum = subsysNum;
 
             // With the L2 coefficient off, only the DDS word is computed as if subsysNum were 1.
             // The system clock command at the end still receives the caller's subsysNum.
             if (!EnableL2FreqCoef)
             {
-                subsySysNum = 1;
+                ddsSubsysNum = 1;
             }
 
-            configCmdList.Add(AcTimingConfigCmd(period, sysNum, subsySysNum, Frecency_Doubling));
+            configCmdList.Add(AcTimingConfigCmd(period, sysNum, ddsSubsysNum, Frecency_Doubling));
 
             if (addsys)
             {

@@ -165,7 +165,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
         {
             double driveOn = fPGACHXInfo.DriverOn.EnumToDouble();//drive on
             double driveReturnValue = fPGACHXInfo.DriverReturn.EnumToDouble();//drive return
-            double driveOffValue = fPGACHXInfo.DriverData.EnumToDouble();//drive data
+            double driveDataValue = fPGACHXInfo.DriverData.EnumToDouble();//drive data
             var fpgaInfo = fPGACHXInfo.ChannelInfo.FpgaInfo;
             // The per-FPGA drive-on offset is added only when FPGA info is present.
             if(fpgaInfo != null)
@@ -179,10 +179,10 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
 
             if (logger.IsDebugEnabled)
             {
-                logger.Debug($"fPGACHXInfo {fPGACHXInfo.ChannelInfo.No} drive on {driveOn} driverData {driveOffValue} driverReturn {driveReturnValue} Coefficient {fPGACHXInfo.Coefficient}");
+                logger.Debug($"fPGACHXInfo {fPGACHXInfo.ChannelInfo.No} drive on {driveOn} driverData {driveDataValue} driverReturn {driveReturnValue} Coefficient {fPGACHXInfo.Coefficient}");
             }
             // All-zero timing sends the zero-format command in place of the CHX register set.
-            if (driveOn == 0 && driveOffValue == 0 && driveReturnValue == 0)
+            if (driveOn == 0 && driveDataValue == 0 && driveReturnValue == 0)
             {
                 //全零模式
                 return new ExpectFormatConfig().GetZeroDetails((ushort)fPGACHXInfo.ChannelInfo.No, fPGACHXInfo.Fmt.FmtToExpectFormatMode()).GetCmd();
@@ -195,7 +195,7 @@ namespace Ixvotor.Core.Hardware.Implementation.Actiming
             // off.
             ateSoc64Chxconfig.SetChWfmRhRze(fPGACHXInfo.ResultChxRhRz(fPGACHXInfo.Fmt) == 1);
             ateSoc64Chxconfig.SetChWfmElanbss(fPGACHXInfo.ResultChxWfmEnb(fPGACHXInfo.Fmt) == 1);
-            ateSoc64Chxconfig.SetChangetapforWfm(fPGACHXInfo.GetOutputDelayValueResult(driveOffValue, fPGACHXInfo.Coefficient));//换值时间
+            ateSoc64Chxconfig.SetChangetapforWfm(fPGACHXInfo.GetOutputDelayValueResult(driveDataValue, fPGACHXInfo.Coefficient));//换值时间
             ateSoc64Chxconfig.SetReturntapforWfm(fPGACHXInfo.GetOutputDelayValueResult(driveReturnValue, fPGACHXInfo.Coefficient));//回值时间
             ateSoc64Chxconfig.SetOdelaye2Tap(0);//0-32
             ateSoc64Chxconfig.SetIdelaye2Tap(0);//0-31
