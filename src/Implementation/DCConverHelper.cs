@@ -38,10 +38,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             {
                 var startIndex = (item - 1) * CHANNEL_DATA_LENGTH;
 
-                var byte1 = queue.Dequeue();
-                var byte2 = queue.Dequeue();
-                measureBytes[startIndex] = byte1;
-                measureBytes[startIndex + 1] = byte2;
+                measureBytes[startIndex] = queue.Dequeue();
+                measureBytes[startIndex + 1] = queue.Dequeue();
 
             }
             return measureBytes;
@@ -110,7 +108,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             // 256 bytes are read as 64 big-endian 32-bit values and expanded to 256 doubles; 128
             // bytes as 64 two-byte values expanded to 512 bytes. Any other length throws.
-            var isShareDataLength = source.Length == PPMU_SHARE_READ_4_BYTE_DATA_LENGTH ? true : false;
+            var isShareDataLength = source.Length == PPMU_SHARE_READ_4_BYTE_DATA_LENGTH;
             var length = isShareDataLength ? PPMU_SHARE_READ_4_BYTE_DATA_LENGTH : DEFALUT_ADD_MAX_RANGE;
             var spanLength = isShareDataLength ? 4 : 2;
 
