@@ -90,7 +90,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                 {
                     // Two bytes per channel, so channels 64..127 (bytes 128..255) swap with bytes
                     // 256..383.
-                    var index = i * 2;
+                    var index = i * CHANNEL_DATA_LENGTH;
                     var temp1 = destArray[index];
                     var temp2 = destArray[index + 1];
                     destArray[index] = destArray[index + start2];
@@ -109,8 +109,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             // 256 bytes are read as 64 big-endian 32-bit values and expanded to 256 doubles; 128
             // bytes as 64 two-byte values expanded to 512 bytes. Any other length throws.
             var isShareDataLength = source.Length == PPMU_SHARE_READ_4_BYTE_DATA_LENGTH;
-            var length = isShareDataLength ? PPMU_SHARE_READ_4_BYTE_DATA_LENGTH : DEFALUT_ADD_MAX_RANGE;
-            var spanLength = isShareDataLength ? 4 : 2;
+            var length = isShareDataLength ? PPMU_SHARE_READ_4_BYTE_DATA_LENGTH : PPMU_SHARE_READ_DATA_LENGTH;
+            var spanLength = isShareDataLength ? CHANNEL_DATA_LENGTH_4 : CHANNEL_DATA_LENGTH;
 
             if (source.Length != length)
             {
