@@ -119,8 +119,8 @@ namespace Ixvotor.Core.Hardware.Implementation
                 throw ex;
             }
 
-            var exlandByteList = new List<byte>();
-            var expladDoublelist = new List<double>();
+            var expandedBytes = new List<byte>();
+            var expandedValues = new List<double>();
 
             for (int i = 0; i < source.Length; i += spanLength)
             {
@@ -134,23 +134,23 @@ namespace Ixvotor.Core.Hardware.Implementation
                     Array.Reverse(bytes);
                     var newvalue = BitConverter.ToInt32(bytes, 0);
                     var doubleValue = new List<double>() { newvalue };
-                    ExplandSharePinChannelValue(expladDoublelist, doubleValue);
+                    ExplandSharePinChannelValue(expandedValues, doubleValue);
                 }
                 else
                 {
-                    ExplandSharePinChannelValue(exlandByteList, bytes);
+                    ExplandSharePinChannelValue(expandedBytes, bytes);
                 }
             }
             if (isShareDataLength)
             {
-                var expladDoubleArray = expladDoublelist.ToArray();
+                var expandedValueArray = expandedValues.ToArray();
 
-                SwapRanges(expladDoubleArray);
-                return (null, expladDoubleArray);
+                SwapRanges(expandedValueArray);
+                return (null, expandedValueArray);
             }
             else
             {
-                var srcByte = exlandByteList.ToArray();
+                var srcByte = expandedBytes.ToArray();
                 //交换
                 var destByte = SwapPPMUBytes(srcByte);
                 return (destByte, null);
