@@ -320,9 +320,8 @@ namespace Ixvotor.Core.Hardware.Implementation
                 double gain = isVih ? vihGain : vilGain;
                 for (int i = 0; i < values.Count; i++)
                 {
-                    double value = values[i];
                     // Example: 1.5 V with gain 1.0 gives 1500, sent as 0x05, 0xDC.
-                    int dac = (int)(value * 1000 * gain);
+                    int dac = (int)(values[i] * VIHVIL_DAC_VALID * gain);
                     cmds.Add((byte)(dac / 256));
                     cmds.Add((byte)(dac % 256));
                 }
@@ -350,8 +349,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             cmds.Add((byte)count);
             for (int i = 0; i < validCount; i++)
             {
-                cmds.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * 1000, 2));
-                cmds.AddRange(FunctionHandler.GetBytesByIndex(vols[i] * 1000, 2)); 
+                cmds.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
+                cmds.AddRange(FunctionHandler.GetBytesByIndex(vols[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT)); 
             }
 
             //当不足以VOLVOH对数量时，追加无效数据
@@ -359,13 +358,13 @@ namespace Ixvotor.Core.Hardware.Implementation
             {
                 if (flag)
                 {
-                    cmds.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * 1000, 2));
-                    cmds.AddRange(FunctionHandler.GetBytesByIndex(0.0, 2));
+                    cmds.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
+                    cmds.AddRange(FunctionHandler.GetBytesByIndex(0.0, VALUE_BYTE_COUNT));
                 }
                 else
                 {
-                    cmds.AddRange(FunctionHandler.GetBytesByIndex(0.0, 2));
-                    cmds.AddRange(FunctionHandler.GetBytesByIndex(vols[i] * 1000, 2));
+                    cmds.AddRange(FunctionHandler.GetBytesByIndex(0.0, VALUE_BYTE_COUNT));
+                    cmds.AddRange(FunctionHandler.GetBytesByIndex(vols[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
                 }
             }
             return cmds;
@@ -454,7 +453,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             result.Add(isVIH ? SET_VIH_ALL : SET_VIL_ALL);
             result.Add(0xB0);//Preinstall=0; Operanlize=1; 
             // The value is converted to millivolts and sent as two bytes.
-            result.AddRange(FunctionHandler.GetBytesByIndex(value * 1000, 2));
+            result.AddRange(FunctionHandler.GetBytesByIndex(value * VIHVIL_DAC_VALID, VALUE_BYTE_COUNT));
             return result;
         }
 
@@ -468,7 +467,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // This byte is 0x00 for VOH and 0x01 for VOL.
             byte setVOHValue = isSetVOH ? SET_VOH : SET_VOL;//0表示 voh 值，1，表示 vol 值
             result.Add(setVOHValue);
-            result.AddRange(FunctionHandler.GetBytesByIndex(value * 1000, 2));
+            result.AddRange(FunctionHandler.GetBytesByIndex(value * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
             return result;
         }
 
