@@ -344,7 +344,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // 2 and 3 get a VOL of 0.
             int count = vohs.Count > vols.Count ? vohs.Count : vols.Count;
             int validCount = vohs.Count > vols.Count ? vols.Count : vohs.Count;
-            bool flag = vohs.Count > vols.Count;
+            bool isVohMoreThanVols = vohs.Count > vols.Count;
             List<byte> cmds = new List<byte>(PREINSTALL_VOH_VOL_CMD_HEAD);
             cmds.Add((byte)count);
             for (int i = 0; i < validCount; i++)
@@ -356,7 +356,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             //当不足以VOLVOH对数量时，追加无效数据
             for (int i = validCount; i < count; i++)
             {
-                if (flag)
+                if (isVohMoreThanVols)
                 {
                     cmds.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
                     cmds.AddRange(FunctionHandler.GetBytesByIndex(0.0, VALUE_BYTE_COUNT));
