@@ -498,8 +498,8 @@ namespace Ixvotor.Core.Hardware.Implementation
             for (int i = 0; i < validCmdCount; i++)
             {
                 //头部增加Voh和Vol的数值
-                cmd.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * 1000, 2));
-                cmd.AddRange(FunctionHandler.GetBytesByIndex(vols[i] * 1000, 2));
+                cmd.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
+                cmd.AddRange(FunctionHandler.GetBytesByIndex(vols[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
             }
             // These groups come from the longer list only, and the missing side of each one is
             // sent as zero.
@@ -507,13 +507,13 @@ namespace Ixvotor.Core.Hardware.Implementation
             {
                 if (isVohMoreThanVols)
                 {
-                    cmd.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * 1000, 2));
-                    cmd.AddRange(FunctionHandler.GetBytesByIndex((double)0, 2));
+                    cmd.AddRange(FunctionHandler.GetBytesByIndex(vohs[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
+                    cmd.AddRange(FunctionHandler.GetBytesByIndex((double)0, VALUE_BYTE_COUNT));
                 }
                 else
                 {
-                    cmd.AddRange(FunctionHandler.GetBytesByIndex((double)0, 2));
-                    cmd.AddRange(FunctionHandler.GetBytesByIndex(vols[i] * 1000, 2));
+                    cmd.AddRange(FunctionHandler.GetBytesByIndex((double)0, VALUE_BYTE_COUNT));
+                    cmd.AddRange(FunctionHandler.GetBytesByIndex(vols[i] * VOH_VOL_DAC_VALID, VALUE_BYTE_COUNT));
                 }
             }
             return cmd;
