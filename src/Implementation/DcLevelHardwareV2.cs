@@ -170,11 +170,11 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             List<byte> result = new List<byte>();
             //资源 基于电压计算Dac值
-            var set_orign = (int)(voltage * dacGain);
+            var dac = (int)(voltage * dacGain);
             //取高位
-            result.Add((byte)(set_orign / (int)0x100));
+            result.Add((byte)(dac / 0x100));
             //取低位
-            result.Add((byte)(set_orign % (int)0x100));
+            result.Add((byte)(dac % 0x100));
             return result;
         }
         /// <summary>
