@@ -366,12 +366,12 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <returns>发送的具体字节集合</returns>
         public List<List<byte>> GetDcLevelTmuxCmds(bool leveShift)
         {
-            byte Tmux_Leveshfit = 0xFF;
+            byte tmuxRelay = 0xFF;
             if (leveShift)
             {
                 logger.Debug("TmuxRelay=level shift");
                 //0x00:选择继电器不能使用compare功能
-                Tmux_Leveshfit = 0x00;
+                tmuxRelay = 0x00;
             }
             else
             {
@@ -382,8 +382,8 @@ namespace Ixvotor.Core.Hardware.Implementation
 
             // The frame is the 0x0E 0x29 0x03 head followed by eight copies of the relay byte.
             // 0x00 selects level shift and 0xFF selects compare.
-            var result = new byte[]{0X0E,0X29,0X03,Tmux_Leveshfit,Tmux_Leveshfit,Tmux_Leveshfit,Tmux_Leveshfit,Tmux_Leveshfit,
-                Tmux_Leveshfit,Tmux_Leveshfit,Tmux_Leveshfit};
+            var result = new byte[]{0X0E,0X29,0X03,tmuxRelay,tmuxRelay,tmuxRelay,tmuxRelay,tmuxRelay,
+                tmuxRelay,tmuxRelay,tmuxRelay};
             return new List<List<byte>>() { result.ToList() };
         }
 
