@@ -437,11 +437,11 @@ namespace Ixvotor.Core.Hardware.Implementation
             if (values != null && values.Count > 0)
             {
                 //命令的头部 不变的部分
-                var startCmdAddOrderEnd = new byte[] { 0X0E, 0X29, 0X00, SET_VIH_ALL, 0X0B0 };
+                var head = new byte[] { 0X0E, 0X29, 0X00, SET_VIH_ALL, 0X0B0 };
                 //根据Vih Vil切换第3位的标志
-                if (!isVih) { startCmdAddOrderEnd[3] = SET_VIL_ALL; }
+                if (!isVih) { head[3] = SET_VIL_ALL; }
                 //创建命令框架 
-                List<byte> cmd = new List<byte>(startCmdAddOrderEnd);
+                List<byte> cmd = new List<byte>(head);
                 //添加个数
                 cmd.Add((byte)values.Count);
                 //计算gain的值
