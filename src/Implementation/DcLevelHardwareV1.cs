@@ -243,10 +243,8 @@ namespace Ixvotor.Core.Hardware.Implementation
                     // Here the unit is tenths of a volt, not millivolts. The cast to byte keeps
                     // only the low 8 bits, so 1.5 V is sent as 15, and anything at or above 25.6 V
                     // wraps.
-                    int voh = ((byte)(vohVols[i].Voh * (double)10)); //注意
-                    int vol = ((byte)(vohVols[i].Vol * (double)10));
-                    Cmds.Add((byte)voh);
-                    Cmds.Add((byte)vol);
+                    Cmds.Add((byte)(vohVols[i].Voh * 10)); //注意
+                    Cmds.Add((byte)(vohVols[i].Vol * 10));
                 }
                 return Cmds;
             }
@@ -559,7 +557,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                 else
                 {
                     List<byte> cmd = new List<byte>();
-                    cmd.AddRange(DEFALUT_WRITE_4K7_CMD_HEAD.ToList());
+                    cmd.AddRange(DEFALUT_WRITE_4K7_CMD_HEAD);
                     // This removes the bytes from the caller's list in place, so the input lists
                     // are changed after the call.
                     allCmd[i].RemoveAt(0);  //删除0E
