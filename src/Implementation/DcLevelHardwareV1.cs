@@ -546,7 +546,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             for (int i = 0; i < allCmd.Count; i++)
             {
                 //以下两种情况，不修改指令，直接添加
-                if (allCmd[i][1] == FLOW_DELAY_HEAD)
+                if (allCmd[i][FLOW_DELAY_HEAD_INDEX] == FLOW_DELAY_HEAD)
                 {
                     writeCmd.Add(allCmd[i]);
                 }
