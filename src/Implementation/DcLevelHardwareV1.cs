@@ -689,25 +689,25 @@ namespace Ixvotor.Core.Hardware.Implementation
         public List<List<byte>> GetFlowDcLevelVohVolCmd(int dcLevelAddressNumber, DCLevel.VOHVOL vohvol, int k7Count, int StartVohVolDelay)
         {
             List<List<byte>> allCmd = new List<List<byte>>();
-            int dcLevelViHViLAddress = VOHVOL_STARTADDRESS + dcLevelAddressNumber;
+            int vohVolAddress = VOHVOL_STARTADDRESS + dcLevelAddressNumber;
             // VOH and VOL take 8 addresses from the start; the last of them must be in the window.
-            if ((dcLevelViHViLAddress + VOHVOLADDRESSOFFSET - 1) <= VOHVOL_ENDADDRESS)
+            if ((vohVolAddress + VOHVOLADDRESSOFFSET - 1) <= VOHVOL_ENDADDRESS)
             {
                 switch (vohvol)
                 {
                     case DCLevel.VOHVOL.VOHVOL:
                         allCmd.Add(GetACTIMING_FG(k7Count).ToList());  //! 1 次打通
-                        AddVOHVOLCmd(allCmd, dcLevelViHViLAddress, k7Count, StartVohVolDelay);
+                        AddVOHVOLCmd(allCmd, vohVolAddress, k7Count, StartVohVolDelay);
                         // Moves from the VOH base to the VOL base, 4 addresses higher.
-                        dcLevelViHViLAddress = dcLevelViHViLAddress + VOHVOLADDRESSOFFSET - VOLADDRESSOFFSET;  //! VOL地址偏移4
-                        AddVOHVOLCmd(allCmd, dcLevelViHViLAddress, k7Count, StartVohVolDelay);  //! VOH VOL 公用地址
+                        vohVolAddress = vohVolAddress + VOHVOLADDRESSOFFSET - VOLADDRESSOFFSET;  //! VOL地址偏移4
+                        AddVOHVOLCmd(allCmd, vohVolAddress, k7Count, StartVohVolDelay);  //! VOH VOL 公用地址
                         break;
                     case DCLevel.VOHVOL.VOH:
-                        AddVOHVOLCmd(allCmd, dcLevelViHViLAddress, k7Count, StartVohVolDelay);  //! VOH VOL 公用地址
+                        AddVOHVOLCmd(allCmd, vohVolAddress, k7Count, StartVohVolDelay);  //! VOH VOL 公用地址
                         break;
                     case DCLevel.VOHVOL.VOL:
-                        dcLevelViHViLAddress = dcLevelViHViLAddress + VOHVOLADDRESSOFFSET - VOLADDRESSOFFSET;  //! VOL地址偏移4
-                        AddVOHVOLCmd(allCmd, dcLevelViHViLAddress, k7Count, StartVohVolDelay);  //! VOH VOL 公用地址
+                        vohVolAddress = vohVolAddress + VOHVOLADDRESSOFFSET - VOLADDRESSOFFSET;  //! VOL地址偏移4
+                        AddVOHVOLCmd(allCmd, vohVolAddress, k7Count, StartVohVolDelay);  //! VOH VOL 公用地址
                         break;
                     default:
                         break;
@@ -715,7 +715,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             }
             else
             {
-                throw new ArgumentOutOfRangeException(string.Format("VOHVOlAddress={0}： out of range[{1},{2}]", dcLevelViHViLAddress, VOHVOL_STARTADDRESS, VOHVOL_ENDADDRESS));
+                throw new ArgumentOutOfRangeException(string.Format("VOHVOlAddress={0}： out of range[{1},{2}]", vohVolAddress, VOHVOL_STARTADDRESS, VOHVOL_ENDADDRESS));
             }
             return GetWriteCmd_4K7U(allCmd);
         }
