@@ -482,9 +482,9 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             return;
         }
+        #endregion IDCLevelHardware接口
         #endregion 属性
     }
-        #endregion IDCLevelHardware接口
 
 
 
