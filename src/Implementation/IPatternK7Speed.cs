@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Ixvotor.Core.Hardware.Model;
+using Ixvotor.Core.Hardware.Rr;
 using Ixvotor.Core.Model;
 using Ixvotor.Core.Model.Pattern;
 
@@ -35,7 +36,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <param name="writeLen">写长度</param>
         /// <param name="readLen">读长度</param>
         /// <returns>字节数组</returns>
-        byte[] GetMemBytes(MemoryCommand memoryCommandClass, ushort writeLen = 0, ushort readLen = 88);
+        byte[] GetMemBytes(MemoryCommand memoryCommandClass, ushort writeLen = 0, ushort readLen = (ushort)MemReadByteLen.ONOR_K7);
 
         /// <summary>
         /// 组合K7指令

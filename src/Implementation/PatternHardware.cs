@@ -8,6 +8,7 @@ using Ixvotor.Core.Hardware.Model;
 using Ixvotor.Core.Hardware.Model.Memory;
 using Ixvotor.Core.Hardware.Model.RegConfig;
 using Ixvotor.Core.Hardware.Model.RegListClassNew;
+using Ixvotor.Core.Hardware.Rr;
 using Ixvotor.Core.Model;
 using Ixvotor.Core.Model.ACTiming;
 using Ixvotor.Core.Model.Pattern;
@@ -141,7 +142,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             return _patternK7Speed.GetUnionK7Cmd(dicSendBytes);
         }
 
-        public byte[] GetMemBytes(MemoryCommand memoryCommondClass, ushort writeLen = 0, ushort readLen = 88)
+        public byte[] GetMemBytes(MemoryCommand memoryCommondClass, ushort writeLen = 0, ushort readLen = (ushort)MemReadByteLen.ONOR_K7)
         {
             return _patternK7Speed.GetMemBytes(memoryCommondClass, writeLen, readLen);
         }
@@ -158,7 +159,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             mem.MemoryTypes = MemoryType.NOR;
             mem.MemAddr = 200;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return GetMemBytes(mem, 0, 88);
+            return GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
         public byte[] GetCommandClearErrorMemory(K7Type k7Type)
         {
@@ -169,7 +170,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             mem.MemAddr = 0;
             // Error memory is cleared by writing 12 bytes of 0xff at address 0.
             mem.MemDataBytes = new byte[] { 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff };
-            return GetMemBytes(mem, 0, 88);
+            return GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public LinkedList<byte[]> GetPatternDefault(K7Type k7Type)
@@ -748,7 +749,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.OperationType = 4;
             testItemMemoryCellStructure.OnorStateCode = 0x81;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetEnableSpi(K7Type k7Type, int item, ushort residue = 0)
@@ -763,7 +764,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.OnorCmdCode = 0x728D;
             testItemMemoryCellStructure.ResidueSectorLinesInPatternOrConfigurationByte = residue;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetReadId(K7Type k7Type, int item, ushort type, ushort state, ushort cmd, ushort bytes)
@@ -778,7 +779,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.OnorCmdCode = cmd;
             testItemMemoryCellStructure.ResidueSectorLinesInPatternOrConfigurationByte = bytes;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetOnorSectorErase(K7Type k7Type, int item, int startBlock, int blockDeep, int patBlockSize)
@@ -796,7 +797,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.PatternSectorAddrOrblockEraseAddrOrBramAddr = (uint)(startBlock * patBlockSize);
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = blockDeep;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetSpiFastRead_FF(K7Type k7Type, int item, int startSector, int sectorDeep, int surplusLines, int patBlockSize = 0x1000)
@@ -816,7 +817,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // surplusLines is cast to ushort, so only values 0..65535 survive unchanged.
             testItemMemoryCellStructure.ResidueSectorLinesInPatternOrConfigurationByte = (ushort)surplusLines;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetReadId8(K7Type k7Type, int item)
@@ -884,7 +885,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.OnorCmdCode = 0x06f9;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = 1;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetOnorChipAllErase(K7Type k7Type, int item)
@@ -899,7 +900,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.OnorCmdCode = 0x60c7;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = 1;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
 
@@ -1006,7 +1007,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             mem.MemoryTypes = MemoryType.OB;
             mem.MemAddr = 896;
             mem.MemDataBytes = dirData;
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetPatternPreSettingDriverValue(byte[] firstStr, K7Type k7Type)
@@ -1016,7 +1017,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             mem.MemoryTypes = MemoryType.OB;
             mem.MemAddr = 897;
             mem.MemDataBytes = firstStr;
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetPatternPreSettingCPLD(int cpld, K7Type k7Type)
@@ -1030,7 +1031,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             byte[] bytes = BitConverter.GetBytes((long)cpld);
             Array.Reverse(bytes);
             mem.MemDataBytes = bytes;
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
         public byte[] GetSystemClkConfig(K7Type k7Type, ushort subNum = 1)
         {
@@ -1147,7 +1148,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             mem.MemoryTypes = MemoryType.OB;
             mem.MemAddr = 0;
             mem.MemDataBytes = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x0b };
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public Dictionary<int, byte[]> GetChannelPageCMD(String patName, int[] channelArray, K7Type k7Type, FmtMode fmtMode, int inPutDelay, int outPutDelay)
@@ -1234,7 +1235,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.PatternSectorAddrOrblockEraseAddrOrBramAddr = 0x200;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = dirSum;
             mem.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
 
         public byte[] GetDirections(int dirIndex, byte[] dirData, K7Type k7Type)
@@ -1249,7 +1250,7 @@ namespace Ixvotor.Core.Hardware.Implementation
                 dirData[i] = (byte)~dirData[i];
             }
             mem.MemDataBytes = dirData;
-            return _patternK7Speed.GetMemBytes(mem, 0, 88);
+            return _patternK7Speed.GetMemBytes(mem, 0, (ushort)MemReadByteLen.ONOR_K7);
 
         }
 

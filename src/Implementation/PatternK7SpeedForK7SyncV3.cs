@@ -5,6 +5,7 @@ using Ixvotor.Core.Hardware.Interface;
 using Ixvotor.Core.Hardware.Model;
 using Ixvotor.Core.Hardware.Model.Memory;
 using Ixvotor.Core.Hardware.Model.RegListClassNew;
+using Ixvotor.Core.Hardware.Rr;
 using Ixvotor.Core.Model;
 using Ixvotor.Core.Model.Pattern;
 
@@ -61,7 +62,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.ResidueSectorLinesInPatternOrConfigurationByte = (ushort)(patLines % config.PAT_SECTOR_SIZE_LINES);
 
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return GetMemBytes(memoryCommandClass, 0, 88);
+            return GetMemBytes(memoryCommandClass, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
         /// <summary>
         /// 读ID8
@@ -85,7 +86,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.ResidueSectorLinesInPatternOrConfigurationByte = 0x4;
 
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return GetMemBytes(memoryCommandClass, 0, 88);
+            return GetMemBytes(memoryCommandClass, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
         /// <summary>
         /// 非工厂模式下的PAT启动方式；直接从RAM区读取；
@@ -113,7 +114,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = (patLines / patSectorLines);
             testItemMemoryCellStructure.ResidueSectorLinesInPatternOrConfigurationByte = (ushort)(patLines % patSectorLines);
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return GetMemBytes(memoryCommandClass, 0, 88);
+            return GetMemBytes(memoryCommandClass, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
         /// <summary>
         /// 提前预约好，这样后续切换k7组的时候就无需知道k7组的Pat起始Index
@@ -134,7 +135,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             testItemMemoryCellStructure.PatternSectorAddrOrblockEraseAddrOrBramAddr = 0x380U;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = 3;
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();
-            return GetMemBytes(memoryCommandClass, 0, 88);
+            return GetMemBytes(memoryCommandClass, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
         /// <summary>
         /// 获取SPI配置的协议
@@ -143,7 +144,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// <param name="writeLen"></param>
         /// <param name="readLen"></param>
         /// <returns></returns>
-        public byte[] GetMemBytes(MemoryCommand memoryCommondClass, ushort writeLen = 0, ushort readLen = 88)
+        public byte[] GetMemBytes(MemoryCommand memoryCommondClass, ushort writeLen = 0, ushort readLen = (ushort)MemReadByteLen.ONOR_K7)
         {
             //K7Flag, MemoryFlag, CMD, AddrFlag, Add, DataFlag, Data
             byte[] memAddrBytes = GetMemAddr32(memoryCommondClass);
@@ -330,7 +331,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();
             // This delegates to the injected hardware object's GetMemBytes instead of the local
             // method.
-            return _patternHardware.GetMemBytes(memoryCommandClass, 0, 88);
+            return _patternHardware.GetMemBytes(memoryCommandClass, 0, (ushort)MemReadByteLen.ONOR_K7);
         }
     }
 }

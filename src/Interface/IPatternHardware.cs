@@ -3,6 +3,7 @@ using Ixvotor.Core.Hardware.Model;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using Ixvotor.Core.Hardware.Implementation;
+using Ixvotor.Core.Hardware.Rr;
 using Ixvotor.Core.Model;
 using Ixvotor.Core.Model.ACTiming;
 using Ixvotor.Core.Model.Pattern;
@@ -515,7 +516,7 @@ namespace Ixvotor.Core.Hardware.Interface
         /// <param name="writeLen">写长度</param>
         /// <param name="readLen">读长度</param>
         /// <returns>字节数组</returns>
-        byte[] GetMemBytes(Ixvotor.Core.Hardware.Model.MemoryCommand memoryCommandClass, ushort writeLen = 0, ushort readLen = 88);
+        byte[] GetMemBytes(Ixvotor.Core.Hardware.Model.MemoryCommand memoryCommandClass, ushort writeLen = 0, ushort readLen = (ushort)MemReadByteLen.ONOR_K7);
 
         /// <summary>
         /// 第一步，组合2个K7指令
