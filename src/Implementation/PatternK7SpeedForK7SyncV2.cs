@@ -52,7 +52,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // Each pattern index owns two addresses. For example, patIndex 3 gives driver address
             // 7, and the preset for that pattern uses 6.
             memoryCommandClass.MemAddr = (patIndex * 2) + 1;
-            testItemMemoryCellStructure.OperationType = 2;//对nor读
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_Nor;//对nor读
             testItemMemoryCellStructure.OnorStateCode = 12;
             testItemMemoryCellStructure.OnorCmdCode = 60945;
             // The multiply is done in int before the cast to uint. A product above int.MaxValue
@@ -83,7 +83,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             memoryCommandClass.MemoryTypes = MemoryType.RAM;
             // Unlike the pattern frames, the address is the item value as given, with no doubling.
             memoryCommandClass.MemAddr = item;
-            testItemMemoryCellStructure.OperationType = 4;
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_SREC;
             testItemMemoryCellStructure.OnorStateCode = 0x24;
             testItemMemoryCellStructure.OnorCmdCode = 0x9F60;
             // Zero sectors and a configuration byte of 4 make this a short ID read, not a pattern
@@ -113,7 +113,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             memoryCommandClass.K7Types = k7Type;
             memoryCommandClass.MemoryTypes = MemoryType.RAM;
             memoryCommandClass.MemAddr = (patIndex * 2) + 1;
-            testItemMemoryCellStructure.OperationType = 2;//对nor读
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_Nor;//对nor读
             testItemMemoryCellStructure.OnorStateCode = 12;
             testItemMemoryCellStructure.OnorCmdCode = 60945;
             // For example, startSector 5 and patSectorSize 4096 give byte address 20480. The
@@ -140,7 +140,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             memoryCommandClass.MemoryTypes = MemoryType.RAM;
             // The even address of the pair. The matching start frames use patIndex * 2 + 1.
             memoryCommandClass.MemAddr = patIndex * 2;
-            testItemMemoryCellStructure.OperationType = 3;
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_PAT;
             testItemMemoryCellStructure.PatternSectorAddrOrblockEraseAddrOrBramAddr = 0x380U;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = 0x3;
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();
@@ -277,14 +277,14 @@ namespace Ixvotor.Core.Hardware.Implementation
             // A count of 2 selects DD_K1 and a count of 4 selects TT_V2. Any other count throws
             // with code _10054. The order is configure, set the pattern page, start, then clear
             // the error memory.
-            if (k7Count == 2)
+            if (k7Count == (int)K7Count.K7_SINGLE_SLICE_CHIP_COUNT)
             {
                 listByteArray.Add(DD1configStart);
                 listByteArray.Add(DD1PatternADDR);
                 listByteArray.Add(DD1Start);
                 listByteArray.Add(ClearLoopMemoryDD1);
             }
-            else if (k7Count == 4)
+            else if (k7Count == (int)K7Count.SPEED_K7_COUNT)
             {
                 listByteArray.Add(TTV2configStart);
                 listByteArray.Add(TTV2PatternADDR);
@@ -309,11 +309,11 @@ namespace Ixvotor.Core.Hardware.Implementation
             List<byte[]> listByteArray = new List<byte[]>();
             byte[] TTV2ClearLoopMemory = _patternHardware.GetCommandClearErrorMemory(K7Type.TT_V2);
             byte[] DDK1ClearLoopMemory = _patternHardware.GetCommandClearErrorMemory(K7Type.DD_K1);
-            if (k7Count == 2)
+            if (k7Count == (int)K7Count.K7_SINGLE_SLICE_CHIP_COUNT)
             {
                 listByteArray.Add(DDK1ClearLoopMemory);
             }
-            else if (k7Count == 4)
+            else if (k7Count == (int)K7Count.SPEED_K7_COUNT)
             {
                 listByteArray.Add(TTV2ClearLoopMemory);
             }
@@ -341,7 +341,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // This is the odd slot of the pair, like the NOR start frames, but operation type 1
             // points at RAM data at startAddr, and patternDeep goes in the count field.
             memoryCommandClass.MemAddr = (patternIndex * 2) + 1;
-            testItemMemoryCellStructure.OperationType = 1;
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_Bram;
             testItemMemoryCellStructure.PatternSectorAddrOrblockEraseAddrOrBramAddr = (uint)startAddr;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = patternDeep;
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();

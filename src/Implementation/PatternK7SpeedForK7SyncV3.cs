@@ -50,7 +50,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // Odd slot of the pattern pair. For example, patIndex 0 gives 1, and its preset sits
             // at 0.
             memoryCommandClass.MemAddr = (patIndex * 2) + 1;
-            testItemMemoryCellStructure.OperationType = 2;//对nor读
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_Nor;//对nor读
             testItemMemoryCellStructure.OnorStateCode = 12;
             testItemMemoryCellStructure.OnorCmdCode = 60945;
             // Sector index times sector size, computed in int before the cast to uint.
@@ -79,7 +79,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             memoryCommandClass.MemoryTypes = MemoryType.RAM;
             // The address is the item value unchanged, not the doubled pattern slot.
             memoryCommandClass.MemAddr = item;
-            testItemMemoryCellStructure.OperationType = 4;
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_SREC;
             testItemMemoryCellStructure.OnorStateCode = 0x24;
             testItemMemoryCellStructure.OnorCmdCode = 0x9F60;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = 0;
@@ -106,7 +106,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             memoryCommandClass.MemAddr = (patIndex * 2) + 1;
             // The hex codes equal the decimal 12 and 60945 used in GetPatDriverFromNor, so both
             // build the same NOR read frame.
-            testItemMemoryCellStructure.OperationType = 2;
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_Nor;
             testItemMemoryCellStructure.OnorStateCode = 0x0C;
             testItemMemoryCellStructure.OnorCmdCode = 0xEE11;
             // For example, startSector 2 and patSectorSize 65536 give byte address 131072.
@@ -131,7 +131,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             memoryCommandClass.MemoryTypes = MemoryType.RAM;
             // The even slot, paired with the odd start address patIndex * 2 + 1.
             memoryCommandClass.MemAddr = patIndex * 2;
-            testItemMemoryCellStructure.OperationType = 3;
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_PAT;
             testItemMemoryCellStructure.PatternSectorAddrOrblockEraseAddrOrBramAddr = 0x380U;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = 3;
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();
@@ -261,14 +261,14 @@ namespace Ixvotor.Core.Hardware.Implementation
             byte[] ClearLoopMemoryDD1 = _patternHardware.GetCommandClearErrorMemory(K7Type.DD_K1);
             // A count of 2 means DD_K1 and 4 means TT_V2. Any other count throws _10054. The
             // frames run in the order configure, page, start, clear.
-            if (k7Count == 2)
+            if (k7Count == (int)K7Count.K7_SINGLE_SLICE_CHIP_COUNT)
             {
                 listByteArray.Add(DD1configStart);
                 listByteArray.Add(DD1PatternADDR);
                 listByteArray.Add(DD1Start);
                 listByteArray.Add(ClearLoopMemoryDD1);
             }
-            else if (k7Count == 4)
+            else if (k7Count == (int)K7Count.SPEED_K7_COUNT)
             {
                 listByteArray.Add(TTV2configStart);
                 listByteArray.Add(TTV2PatternADDR);
@@ -293,11 +293,11 @@ namespace Ixvotor.Core.Hardware.Implementation
             List<byte[]> listByteArray = new List<byte[]>();
             byte[] TTV2ClearLoopMemory = _patternHardware.GetCommandClearErrorMemory(K7Type.TT_V2);
             byte[] DDK1ClearLoopMemory = _patternHardware.GetCommandClearErrorMemory(K7Type.DD_K1);
-            if (k7Count == 2)
+            if (k7Count == (int)K7Count.K7_SINGLE_SLICE_CHIP_COUNT)
             {
                 listByteArray.Add(DDK1ClearLoopMemory);
             }
-            else if (k7Count == 4)
+            else if (k7Count == (int)K7Count.SPEED_K7_COUNT)
             {
                 listByteArray.Add(TTV2ClearLoopMemory);
             }
@@ -325,7 +325,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // The odd slot of the pattern pair. Operation type 1 reads from RAM at startAddr for
             // patternDeep.
             memoryCommandClass.MemAddr = (patternIndex * 2) + 1;
-            testItemMemoryCellStructure.OperationType = 1;
+            testItemMemoryCellStructure.OperationType = (ushort)OperationType.WR_Bram;
             testItemMemoryCellStructure.PatternSectorAddrOrblockEraseAddrOrBramAddr = (uint)startAddr;
             testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = patternDeep;
             memoryCommandClass.MemDataBytes = testItemMemoryCellStructure.GetBytes();
