@@ -625,7 +625,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             {
                 if (regCommand.IsWrite)
                 {
-                    if(PatternVersion == PatternVersion.K7SYNC_V3 &&(int)regCommand.RegListTypes == (int)RegListType.SYSCLKCFG )
+                    if(PatternVersion == PatternVersion.K7SYNC_V3 && regCommand.RegListTypes == RegListType.SYSCLKCFG )
                     {
                         SystemClkRegConfigNew systemClkRegConfigNew = new SystemClkRegConfigNew();
                         systemClkRegConfigNew.Setk7_mask(regCommand.K7Types);

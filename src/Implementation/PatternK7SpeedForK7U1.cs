@@ -125,7 +125,7 @@ namespace Ixvotor.Core.Hardware.Implementation
 
             //pattern 占用了几个512
             //1~128
-            testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = (int)(patLines / config.PAT_SECTOR_SIZE_LINES);
+            testItemMemoryCellStructure.PatternSectorsOrBlockEraseNumbersOrBramBytes = patLines / config.PAT_SECTOR_SIZE_LINES;
 
             //少于512或是512的余数
             testItemMemoryCellStructure.ResidueSectorLinesInPatternOrConfigurationByte = (ushort)(patLines % config.PAT_SECTOR_SIZE_LINES);
