@@ -1037,7 +1037,6 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             RegCommand regCommand = new RegCommand();
             SystemClkConfig systemClkConfig = new SystemClkConfig();
-            ushort subNum2 = 0;
             // A value of 1 keeps the default free-clock tap count. The main clock taps are always
             // 0.
             if (subNum != 1)
@@ -1046,7 +1045,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             }
             regCommand.K7Types = k7Type;
             regCommand.RegListTypes = RegListType.SYSCLKCFG;
-            systemClkConfig.TotalTapsOfClockMain = subNum2;
+            systemClkConfig.TotalTapsOfClockMain = 0;
             regCommand.RegDataBytes = systemClkConfig.GetBytes();
             return GetCfgBytes(regCommand);
         }
@@ -1055,7 +1054,6 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             RegCommand regCommand = new RegCommand();
             SystemClkConfig systemClkConfig = new SystemClkConfig();
-            ushort subNum2 = 0;
             // Only subsubNum is used; subNum has no effect on the bytes.
             if (subsubNum != 1)
             {
@@ -1063,7 +1061,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             }
             regCommand.K7Types = k7Type;
             regCommand.RegListTypes = RegListType.SYSCLKCFG;
-            systemClkConfig.TotalTapsOfClockMain = subNum2;
+            systemClkConfig.TotalTapsOfClockMain = 0;
             regCommand.RegDataBytes = systemClkConfig.GetBytes();
             return GetCfgBytes(regCommand);
         }
