@@ -657,7 +657,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             if (regCommand.IsWrite)
             {
                 // The length is given in bits. Example: 4 data bytes give 32.
-                dataLen = regCommand.GetDataLenBytes((ushort)(regCommand.RegDataBytes.Length * 8));
+                dataLen = regCommand.GetDataLenBytes((ushort)(regCommand.RegDataBytes.Length * FixedNumer.BYTE_OF_BIT));
             }
             else
             {
