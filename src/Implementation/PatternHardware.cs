@@ -369,7 +369,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             // send fixed command tables.
             if (PatternVersion <  PatternVersion.K7SYNC_V2)
             {
-                ushort sBdf = 0, qsBdf = 0, sAce = 0;
+                ushort slaveDqsbdf = 0, slaveSiidelayebdf = 0, slaveBitsbdf = 0;
                 // fpga 0~7
                 rt.Add(GetOnorIOConfig(k7Type, RegListType.ONOR11DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
                 rt.Add(GetOnorIOConfig(k7Type, RegListType.ONOR12DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
@@ -385,8 +385,8 @@ namespace Ixvotor.Core.Hardware.Implementation
                 {
                     // A slave's ONOR7 write replaces three values: the dqsbdf position gets 31,
                     // and the siidelayebdf and bitsbdf positions get 0.
-                    sBdf = 31; qsBdf = 0; sAce = 0;
-                    rt.Add(GetOnorIOConfig(k7Type, RegListType.ONOR7DDRIO, osrbdf, osrace, sBdf, dqsace, qsBdf, siidelayeace, sAce, bitsace));
+                    slaveDqsbdf = 31; slaveSiidelayebdf = 0; slaveBitsbdf = 0;
+                    rt.Add(GetOnorIOConfig(k7Type, RegListType.ONOR7DDRIO, osrbdf, osrace, slaveDqsbdf, dqsace, slaveSiidelayebdf, siidelayeace, slaveBitsbdf, bitsace));
                 }
                 rt.Add(GetOnorIOConfig(k7Type, RegListType.ONOR9DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
                 rt.Add(GetOnorIOConfig(k7Type, RegListType.ONOR10DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
@@ -681,7 +681,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             RegCommand regCommand = new RegCommand();
 
-            PrbsConfig sampleConfig = new PrbsConfig
+            PrbsConfig prbsConfig = new PrbsConfig
             {
                 SckP8ToP2OutputDelayForOnor0 = num,
                 SckP8ToP2OutputDelayForOnor1 = num,
@@ -704,7 +704,7 @@ namespace Ixvotor.Core.Hardware.Implementation
             regCommand.IsWrite = true;
             regCommand.K7Types = k7Type;
             regCommand.RegListTypes = RegListType.IOSCKP8P2DELAYCFGMST;
-            regCommand.RegDataBytes = sampleConfig.GetBytes();
+            regCommand.RegDataBytes = prbsConfig.GetBytes();
             return GetCfgBytes(regCommand);
         }
 
@@ -954,7 +954,7 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             List<byte[]> cmdList = new List<byte[]>();
 
-            ushort sBdf = 4, qsBdf = 4, sAce = 0, qAce = 0;
+            ushort osrbdf = 4, osrace = 4, dqsbdf = 0, dqsace = 0;
             ushort siidelayebdf = 25, siidelayeace = 25, bitsbdf = 1, bitsace = 1;
 
             // Clock, output delay and IO tuning are sent only before V3; V3 goes straight to the
@@ -964,14 +964,14 @@ namespace Ixvotor.Core.Hardware.Implementation
                 cmdList.Add(GetSysClk(k7Type, 0xaa));
                 cmdList.Add(GetPrbsConfig(k7Type, 0x0));
                 //fpga 0~7
-                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR11DDRIO, sBdf, qsBdf, sAce, qAce, siidelayebdf, siidelayeace, bitsbdf, bitsace));
-                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR12DDRIO, sBdf, qsBdf, sAce, qAce, siidelayebdf, siidelayeace, bitsbdf, bitsace));
-                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR13DDRIO, sBdf, qsBdf, sAce, qAce, siidelayebdf, siidelayeace, bitsbdf, bitsace));
-                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR14DDRIO, sBdf, qsBdf, sAce, qAce, siidelayebdf, siidelayeace, bitsbdf, bitsace));
-                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR15DDRIO, sBdf, qsBdf, sAce, qAce, siidelayebdf, siidelayeace, bitsbdf, bitsace));
-                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR7DDRIO, sBdf, qsBdf, sAce, qAce, siidelayebdf, siidelayeace, bitsbdf, bitsace));
-                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR9DDRIO, sBdf, qsBdf, sAce, qAce, siidelayebdf, siidelayeace, bitsbdf, bitsace));
-                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR10DDRIO, sBdf, qsBdf, sAce, qAce, siidelayebdf, siidelayeace, bitsbdf, bitsace));
+                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR11DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
+                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR12DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
+                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR13DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
+                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR14DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
+                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR15DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
+                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR7DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
+                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR9DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
+                cmdList.Add(GetOnorIOConfig(k7Type, RegListType.ONOR10DDRIO, osrbdf, osrace, dqsbdf, dqsace, siidelayebdf, siidelayeace, bitsbdf, bitsace));
             }
             // Items 3 and 4 (SPI enable, then ID read) run from a page starting at 3 with depth 2.
             cmdList.Add(GetEnableSpi(k7Type, 3, 0x02));
