@@ -585,9 +585,9 @@ namespace Ixvotor.Core.Hardware.Implementation
         /// Each argument is cast to a byte, so only its low 8 bits are sent. Example: 15 and 160
         /// pass unchanged, while 300 is sent as 44.
         /// </summary>
-        public byte[] DDS_Set(int a, int b)
+        public byte[] DDS_Set(int ddsbefore, int ddsafter)
         {
-            return new byte[4] { 0x0e, 0x0c, (byte)a, (byte)b };
+            return new byte[4] { 0x0e, 0x0c, (byte)ddsbefore, (byte)ddsafter };
         }
 
         public byte[] GetSysClk(K7Type k7Type, byte sckP8Vector)

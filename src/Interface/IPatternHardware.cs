@@ -69,7 +69,7 @@ namespace Ixvotor.Core.Hardware.Interface
         /// <summary>
         /// DDS指令，在clk3的后面，clk1的最前面
         /// </summary>
-        byte[] DDS_Set(int a, int b);
+        byte[] DDS_Set(int ddsbefore, int ddsafter);
 
         /// <summary>
         /// 8k7指令
