@@ -200,9 +200,9 @@ namespace Ixvotor.Core.Hardware.Implementation
         public LinkedList<byte[]> GetUnionK7Cmd(Dictionary<int, byte[]>[] dicSendBytes)
         {
             LinkedList<byte[]> linkedList = new LinkedList<byte[]>();
-            foreach (var byteArray in dicSendBytes)
+            foreach (var cmds in dicSendBytes)
             {
-                foreach (var kvp in byteArray)
+                foreach (var kvp in cmds)
                 {
                     linkedList.AddLast(kvp.Value);
                 }
@@ -212,9 +212,9 @@ namespace Ixvotor.Core.Hardware.Implementation
         public LinkedList<byte[]> GetUnionK7Cmd(LinkedList<byte[]>[] linkedListValidBytes)
         {
             LinkedList<byte[]> linkedList = new LinkedList<byte[]>();
-            foreach (var byteArray in linkedListValidBytes)
+            foreach (var cmds in linkedListValidBytes)
             {
-                foreach (var member in byteArray)
+                foreach (var member in cmds)
                 {
                     linkedList.AddLast(member);
                 }
@@ -233,15 +233,15 @@ namespace Ixvotor.Core.Hardware.Implementation
         }
         public List<byte[]> GetUnionK7Cmd(List<byte[]>[] linkedListValidBytes)
         {
-            List<byte[]> linkedList = new List<byte[]>();
-            foreach (var byteArray in linkedListValidBytes)
+            List<byte[]> cmdList = new List<byte[]>();
+            foreach (var cmds in linkedListValidBytes)
             {
-                foreach (var member in byteArray)
+                foreach (var member in cmds)
                 {
-                    linkedList.Add(member);
+                    cmdList.Add(member);
                 }
             }
-            return linkedList;
+            return cmdList;
         }
         /// <summary>
         /// 清空loop上错误memory操作
