@@ -331,18 +331,18 @@ namespace Ixvotor.Core.Hardware.Implementation
         {
             // MemAddr is an int, so this gives four bytes; reversing them sends the address most
             // significant byte first on a little-endian host, e.g. 5 becomes 00 00 00 05.
-            byte[] bitConverter = BitConverter.GetBytes(memoryCommandClass.MemAddr);
-            Array.Reverse(bitConverter);
-            return bitConverter;
+            byte[] memAddr32 = BitConverter.GetBytes(memoryCommandClass.MemAddr);
+            Array.Reverse(memAddr32);
+            return memAddr32;
         }
 
         private byte[] GetDataLenBytes(UInt16 DataLen)
         {
             // The length is a UInt16, so this gives two bytes, reversed to put the high byte
             // first: 0x0108 is sent as 01 08.
-            byte[] bitConverter = BitConverter.GetBytes(DataLen);
-            Array.Reverse(bitConverter);
-            return bitConverter;
+            byte[] dataLenBytes = BitConverter.GetBytes(DataLen);
+            Array.Reverse(dataLenBytes);
+            return dataLenBytes;
         }
 
         /// <summary>
