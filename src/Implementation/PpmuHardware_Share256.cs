@@ -590,23 +590,6 @@ namespace Ixvotor.Core.Hardware.Implementation
             }
         }
 
-        private string GetDACForceMode(Core.Model.Ppmu.PpmuMode ppmuMode)
-        {
-            if (ppmuMode == Core.Model.Ppmu.PpmuMode.ForceV
-                || ppmuMode == Core.Model.Ppmu.PpmuMode.ForceVMeasureV
-                || ppmuMode == Core.Model.Ppmu.PpmuMode.ForceI2
-                || ppmuMode == Core.Model.Ppmu.PpmuMode.ForceV2
-                || ppmuMode == Core.Model.Ppmu.PpmuMode.FVZ2
-                || ppmuMode == Core.Model.Ppmu.PpmuMode.FIZ2)
-            {
-                return "FV";
-            }
-            else
-            {
-                return "FI";
-            }
-        }
-
         public List<byte> GetPinToPinPpmuSettingSystemReg()
         {
             return new List<byte>() { 0x00, 0x3F, 0xE4, 0xA0 };
